@@ -1,0 +1,1180 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using System.Security;
+
+#nullable disable
+
+internal partial class Module
+{
+
+    [DllImport("advapi32.dll", EntryPoint = "LogonUserA", SetLastError = true,
+    CallingConvention = CallingConvention.StdCall)]
+    [return: MarshalAsAttribute(UnmanagedType.Bool)]
+    public static extern bool LogonUserA([In] string lpszUsername,
+    [In] string lpszDomain, [In] string lpszPassword, int dwLogonType,
+    int dwLogonProvider, ref System.IntPtr phToken);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe int EnumDisplaySettingsA(sbyte* p0, uint p1, _devicemodeA* p2);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe void* @new(uint p0);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe HINSTANCE__* GetModuleHandleA(sbyte* p0);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe int LoadStringA(HINSTANCE__* p0, uint p1, sbyte* p2, int p3);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe int InterlockedExchange(int* p0, int p1);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern uint GetACP();
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe int GetLocaleInfoA(uint p0, uint p1, sbyte* p2, int p3);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern uint GetThreadLocale();
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe int GetVersionExA(_OSVERSIONINFOA* p0);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe int WideCharToMultiByte(uint p0, uint p1, ushort* p2, int p3, sbyte* p4, int p5, sbyte* p6, int* p7);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe void RaiseException(uint p0, uint p1, uint p2, uint* p3);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe void _CxxThrowException(void* p0, _s__ThrowInfo* p1);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe void InitializeCriticalSection(_RTL_CRITICAL_SECTION* p0);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe void DeleteCriticalSection(_RTL_CRITICAL_SECTION* p0);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe uint SysStringByteLen(ushort* p0);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe ushort* SysAllocStringByteLen(sbyte* p0, uint p1);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe int VariantCopy(tagVARIANT* p0, tagVARIANT* p1);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern uint GetLastError();
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe HINSTANCE__* LoadLibraryA(sbyte* p0);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern int CryptReleaseContext(uint p0, uint p1);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe sbyte* strcat(sbyte* p0, sbyte* p1);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe void* HeapAlloc(void* p0, uint p1, uint p2);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe int CryptGetHashParam(uint p0, uint p1, byte* p2, uint* p3, uint p4);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe int CryptHashData(uint p0, byte* p1, uint p2, uint p3);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe uint strlen(sbyte* p0);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe int CryptCreateHash(uint p0, uint p1, uint p2, uint p3, uint* p4);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe int CryptAcquireContextA(uint* p0, sbyte* p1, sbyte* p2, uint p3, uint p4);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe int lstrlenW(ushort* p0);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe void* GetProcessHeap();
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe void* pk(uint p0);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe void free(void* p0);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe int UnregisterClassA(sbyte* p0, HINSTANCE__* p1);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern void pl();
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe void __CxxUnregisterExceptionObject(void* p0, int p1);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe int __CxxRegisterExceptionObject(void* p0, void* p1);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern int __CxxQueryExceptionSize();
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe int __CxxDetectRethrow(void* p0);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe int __CxxExceptionFilter(void* p0, void* p1, int p2, void* p3);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern void _com_issue_error(int p0);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe int InterlockedIncrement(int* p0);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe void VariantInit(tagVARIANT* p0);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe int DeviceIoControl(void* p0, uint p1, void* p2, uint p3, void* p4, uint p5, uint* p6, _OVERLAPPED* p7);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe HINSTANCE__* ShellExecuteA(HWND__* p0, sbyte* p1, sbyte* p2, sbyte* p3, sbyte* p4, int p5);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe int SetWindowPos(HWND__* p0, HWND__* p1, int p2, int p3, int p4, int p5, uint p6);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe int ShowWindow(HWND__* p0, int p1);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe int IsIconic(HWND__* p0);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe HWND__* FindWindowA(sbyte* p0, sbyte* p1);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe void delete(void* p0);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe void* LocalFree(void* p0);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe int DestroyWindow(HWND__* p0);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe int RegisterHotKey(HWND__* p0, int p1, uint p2, uint p3);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe int SystemParametersInfoA(uint p0, uint p1, void* p2, uint p3);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe void* CreateFileA(sbyte* p0, uint p1, uint p2, _SECURITY_ATTRIBUTES* p3, uint p4, uint p5, void* p6);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe int PostMessageA(HWND__* p0, uint p1, uint p2, int p3);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe int strcmp(sbyte* p0, sbyte* p1);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe SC_HANDLE__* OpenSCManagerA(sbyte* p0, sbyte* p1, uint p2);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe byte ReadProcessorPwrScheme(uint p0, _MACHINE_PROCESSOR_POWER_POLICY* p1);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe byte ReadPwrScheme(uint p0, _POWER_POLICY* p1);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe byte ReadGlobalPwrPolicy(_GLOBAL_POWER_POLICY* p0);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe byte GetActivePwrScheme(uint* p0);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe byte WriteProcessorPwrScheme(uint p0, _MACHINE_PROCESSOR_POWER_POLICY* p1);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe byte WritePwrScheme(uint* p0, sbyte* p1, sbyte* p2, _POWER_POLICY* p3);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern byte DeletePwrScheme(uint p0);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern byte IsPwrSuspendAllowed();
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern byte IsPwrHibernateAllowed();
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe byte SetActivePwrScheme(uint p0, _GLOBAL_POWER_POLICY* p1, _POWER_POLICY* p2);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern byte CanUserWritePwrScheme();
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe byte WriteGlobalPwrPolicy(_GLOBAL_POWER_POLICY* p0);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe int memcmp(void* p0, void* p1, uint p2);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe int VariantClear(tagVARIANT* p0);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe sbyte* strstr(sbyte* p0, sbyte* p1);
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe sbyte* pm(ushort* p0);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern void CoUninitialize();
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe int InterlockedDecrement(int* p0);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe int CoCreateInstance(_GUID* p0, IUnknown* p1, uint p2, _GUID* p3, void** p4);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe int CoSetProxyBlanket(IUnknown* p0, uint p1, uint p2, ushort* p3, uint p4, uint p5, void* p6, uint p7);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe int CoInitializeSecurity(void* p0, int p1, tagSOLE_AUTHENTICATION_SERVICE* p2, void* p3, uint p4, uint p5, void* p6, uint p7, void* p8);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern unsafe int CoInitializeEx(void* p0, uint p1);
+
+    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
+    public static extern uint _WinMainCRTStartup();
+
+    public static unsafe void* InterlockedExchangePointer(void** pp, void* pNew)
+    {
+        // The pointer is passed through a 32-bit exchange, so only 32 bits of the old and new
+        // pointer values are carried.
+        return (void*)InterlockedExchange((int*)pp, (int)pNew);
+    }
+
+    public static unsafe uint jz() => 3;
+
+    public static unsafe void kc(uint dwExceptionCode, uint dwExceptionFlags)
+    {
+        // No arguments are passed, so the exception carries only its code and flags.
+        RaiseException(dwExceptionCode, dwExceptionFlags, 0, null);
+    }
+
+    public static unsafe ATL.CAtlException* kd(ATL.CAtlException* e, int hr)
+    {
+        e->m_hr = hr;
+        return e;
+    }
+
+    public static unsafe int kg(ATL.CComCriticalSection* e)
+    {
+        int returnStatus = 0;
+        try
+        {
+            InitializeCriticalSection((_RTL_CRITICAL_SECTION*)e);
+        }
+        catch (Exception ex)
+        {
+            // A structured exception raised by the initialization is turned into an HRESULT. One
+            // specific exception code is reported as an out-of-memory result, and every other code
+            // becomes a generic failure. The method returns 0 on success.
+            uint num = unchecked((uint)Marshal.GetExceptionCode());
+            if (num != unchecked((uint)(-1073741801)))
+            {
+                returnStatus = (-2147467259);
+            }
+            else
+            {
+                returnStatus = (-2147024882);
+            }
+        }
+        return returnStatus;
+    }
+
+    public static unsafe int kh(ATL.CComCriticalSection* e)
+    {
+        DeleteCriticalSection((_RTL_CRITICAL_SECTION*)e);
+        return 0;
+    }
+
+    public static unsafe HINSTANCE__* ki(ATL.CAtlBaseModule* e) => e->m_hInst;
+
+    public static unsafe ATL.CComBSTR* km(ATL.CComBSTR* e, ATL.CComBSTR* src)
+    {
+        (*e).m_str = null;
+        // The copy is cleared first, so a null source leaves the copy null and no error is raised.
+        var s = ((ushort*)((nuint)(*src).m_str));
+        if (s != null)
+        {
+            uint num;
+            // Copying by byte length keeps embedded nulls and odd byte counts intact.
+            num = SysStringByteLen(s);
+            (*e).m_str = (ushort*)SysAllocStringByteLen(((sbyte*)((nuint)(*src).m_str)), num);
+            // A failed allocation of a non-null source is the only error case here. It is raised
+            // through ke instead of being returned.
+            if (((((*src).m_str != null && e->m_str == null)) ? 1 : 0) != 0)
+            {
+                ke((-2147024882));
+            }
+        }
+        return e;
+    }
+
+    public static unsafe ushort* kn(ATL.CComBSTR* e)
+    {
+        // The caller owns the returned string and must free it.
+        var s = ((ushort*)((nuint)(*e).m_str));
+        if (s == null)
+        {
+            return null;
+        }
+
+        return (ushort*)SysAllocStringByteLen(((sbyte*)((nuint)(*e).m_str)), SysStringByteLen(s));
+    }
+
+    [return: MarshalAsAttribute(UnmanagedType.U1)]
+    public static unsafe bool ko(ATL.CComBSTR* e) => e->m_str == null;
+
+    public static unsafe ATL.CComVariant* kp(ATL.CComVariant* e, ATL.CComVariant* varSrc)
+    {
+        // Clearing the type before the copy lets VariantCopy treat the destination as empty
+        // instead of trying to free leftover contents.
+        e->vt = 0;
+        int num3 = VariantCopy(((tagVARIANT*)e), ((tagVARIANT*)varSrc));
+        // On failure the variant holds type 10 with the failing HRESULT as its code, so callers
+        // find the error in the value instead of getting an exception.
+        if (num3 < 0)
+        {
+            e->vt = 10;
+            e->scode = num3;
+        }
+        return e;
+    }
+
+    public static unsafe int kq(ATL.CComVariant* e, tagVARIANT* pSrc) => (int)VariantCopy(((tagVARIANT*)e), pSrc);
+
+    public static unsafe void kr(ATL.CComVariant* e, tagVARIANT* pSrc)
+    {
+        int num2 = VariantCopy(((tagVARIANT*)e), pSrc);
+        if (num2 < 0)
+        {
+            e->vt = 10;
+            e->scode = num2;
+        }
+    }
+
+
+    public static unsafe ATL.CHandle* ks(ATL.CHandle* e, ATL.CHandle* h)
+    {
+        // Ownership moves from h to e, and h is left null so that the handle is never owned by
+        // both.
+        e->m_h = null;
+        void* ptr;
+        ptr = h->m_h;
+        h->m_h = null;
+        e->m_h = ptr;
+        return e;
+    }
+
+    public static unsafe void kt(ATL.CHandle* e, void* h) => e->m_h = h;
+
+    public static unsafe void* ku(ATL.CHandle* e)
+    {
+        // The handle is detached without being closed. The caller becomes responsible for closing
+        // it.
+        void* ptr = e->m_h;
+        e->m_h = null;
+        return ptr;
+    }
+
+
+    public static unsafe void kz(ATL._ATL_WIN_MODULE70* e)
+    {
+        // Three ints at byte 32 hold the atom buffer pointer followed by two counters. The buffer
+        // is freed once, and all three are zeroed so the module can be reused.
+        int* atoms = (int*)((nuint)e + 32);
+        void* ptr = (void*)atoms[0];
+        if (ptr != null)
+        {
+            free(ptr);
+            atoms[0] = 0;
+        }
+        atoms[1] = 0;
+        atoms[2] = 0;
+    }
+
+    public static unsafe ATL.CRegKey* lb(ATL.CRegKey* e, ATL.CRegKey* key)
+    {
+        // Ownership of the key moves, and the source is left null, as in ks.
+        e->m_hKey = null;
+        HKEY__* ptr;
+        ptr = key->m_hKey;
+        key->m_hKey = null;
+        e->m_hKey = ptr;
+        return e;
+    }
+
+    public static unsafe HKEY__* lc(ATL.CRegKey* e)
+    {
+        // The key is detached without being closed.
+        HKEY__* ptr = e->m_hKey;
+        e->m_hKey = null;
+        return ptr;
+    }
+
+    public static unsafe void ld(ATL.CRegKey* e, HKEY__* hKey) => e->m_hKey = hKey;
+
+
+    public static unsafe int lf(ATL._ATL_WIN_MODULE70* pWinModule)
+    {
+        // A null module or a size other than 44 is rejected before anything is written.
+        if (pWinModule == null)
+        {
+            return (-2147024809);
+        }
+        if (pWinModule->cbSize != 44)
+        {
+            return (-2147024809);
+        }
+        *(int*)((nuint)pWinModule + 28) = 0;
+        // The critical section lives at byte 4 of the module, and its result is what this method
+        // returns.
+        return kg(((ATL.CComCriticalSection*)((nuint)pWinModule + 4)));
+    }
+
+
+    public static unsafe void lh(quavoVelFunc* e, int Set)
+    {
+        // Only 0 and 1 change the flag. Any other value leaves it unchanged.
+        if (Set == 0)
+        {
+            _isHddWriteProtected = 0;
+            return;
+        }
+        if (Set == 1)
+        {
+            _isHddWriteProtected = 1;
+        }
+        return;
+    }
+
+    public static unsafe int li(quavoVelFunc* e)
+    {
+        return _isHddWriteProtected;
+    }
+
+
+    public static unsafe void lj(quavoVelFunc* e, int Set2)
+    {
+        // Only 0 and 1 change the flag. Any other value leaves it unchanged.
+        if (Set2 == 0)
+        {
+            _isCdRomWriteProtected = 0;
+            return;
+        }
+        if (Set2 == 1)
+        {
+            _isCdRomWriteProtected = 1;
+        }
+        return;
+    }
+
+    public static unsafe int lk(quavoVelFunc* e)
+    {
+        return _isCdRomWriteProtected;
+    }
+
+    public static unsafe int ll(quavoVelFunc* e)
+    {
+        return _iIndexNumber;
+    }
+
+    public static unsafe void lm(quavoVelFunc* e, int IndexNumber)
+    {
+        _iIndexNumber = IndexNumber;
+        return;
+    }
+
+    public static unsafe int ln(quavoVelFunc* e)
+    {
+        return _iTrayIconReceiverWasFound;
+    }
+
+    public static unsafe void lo(quavoVelFunc* e, int PWexistSet)
+    {
+        _iTrayIconReceiverWasFound = PWexistSet;
+        return;
+    }
+
+    public static unsafe void lq(quavoVelFunc* e, int HddStatus)
+    {
+        _isHddWriteProtectedByUser = HddStatus;
+        return;
+    }
+
+    public static unsafe int lr(quavoVelFunc* e)
+    {
+        return _isHddWriteProtectedByUser;
+    }
+
+    public static unsafe int lw(quavoVelFunc* e)
+    {
+        return _isShaking;
+    }
+
+    public static unsafe void lx(quavoVelFunc* e, int IsShakingNow)
+    {
+        _isShaking = IsShakingNow;
+        return;
+    }
+
+    public static unsafe int ly(quavoVelFunc* e)
+    {
+        return _isBeeping;
+    }
+
+    public static unsafe void lz(quavoVelFunc* e, int IsBeepNow)
+    {
+        _isBeeping = IsBeepNow;
+        return;
+    }
+
+    public static unsafe int ma(quavoVelFunc* e)
+    {
+        return _isBootStatusSet;
+    }
+
+    public static unsafe void mb(quavoVelFunc* e, int BootStatusSet)
+    {
+        _isBootStatusSet = BootStatusSet;
+        return;
+    }
+
+    public static unsafe ATL.at* mh(ATL.at* e)
+    {
+        e->m_pData = null;
+        e->m_nSize = 0;
+        e->m_nAllocSize = 0;
+        return e;
+    }
+    public static unsafe void mi(ATL.at* e)
+    {
+        // Frees the buffer and resets the size and capacity, so a second call does nothing
+        // harmful.
+        void* ptr = e->m_pData;
+        void* ptr2 = ptr;
+        if (ptr != null)
+        {
+            free(ptr2);
+            e->m_pData = null;
+        }
+        e->m_nSize = 0;
+        e->m_nAllocSize = 0;
+    }
+
+    public static unsafe int mj(ATL.at* e) => e->m_nSize;
+
+
+    public static unsafe void mk(ATL.at* e)
+    {
+        ushort* pData = (ushort*)(e->m_pData);
+        ushort* ptr = pData;
+        if (pData != null)
+        {
+            free(ptr);
+            e->m_pData = null;
+        }
+        e->m_nSize = 0;
+        e->m_nAllocSize = 0;
+    }
+
+    public static unsafe ushort* ml(ATL.at* e, int nIndex)
+    {
+        // Indices below 0 or at or beyond the size raise a noncontinuable exception instead of
+        // returning a pointer. The null return after it is never reached in normal flow.
+        if (nIndex >= 0 && nIndex < e->m_nSize)
+        {
+            return ((ushort*)e->m_pData) + nIndex;
+        }
+        RaiseException(3221225612u, 1u, 0, null);
+        return null;
+    }
+
+    public static void mn(int hr)
+    {
+        // Only failure codes, meaning negative HRESULTs, are raised. Success codes, including
+        // positive ones, pass silently.
+        if (hr < 0)
+        {
+            _com_issue_error(hr);
+        }
+    }
+
+    public static unsafe _bstr_t* mo(_bstr_t* e, _bstr_t* s)
+    {
+        // The shared data block is reused and its reference count, at byte 8, is incremented
+        // instead of copying the string. A null source stays null.
+        int dataPointer = (int)s->m_Data;
+        e->m_Data = (_bstr_t.Data_t*)(dataPointer);
+        if (dataPointer != 0)
+        {
+            InterlockedIncrement((int*)(dataPointer + 8));
+        }
+
+        return e;
+    }
+    public static unsafe void mp(_bstr_t* e)
+    {
+        _bstr_t.Data_t* ptr = e->m_Data;
+        if (ptr != null)
+        {
+            InterlockedIncrement((int*)(((int)(ptr) + 8)));
+        }
+    }
+
+    public static unsafe uint mq(_bstr_t.Data_t* e)
+    {
+        // The count is read after the increment, so another thread may already have changed it by
+        // the time it is returned.
+        int* refCount = (int*)((nuint)e + 8);
+        InterlockedIncrement(refCount);
+        return (uint)(*refCount);
+    }
+
+    public static unsafe _variant_t* mr(_variant_t* e, _variant_t* varSrc)
+    {
+        // The destination must be initialized before VariantCopy, which clears it first. A failed
+        // copy raises a COM error instead of returning.
+        VariantInit((tagVARIANT*)e);
+        int num2 = VariantCopy((tagVARIANT*)e, (tagVARIANT*)varSrc);
+        if (num2 < 0)
+        {
+            _com_issue_error(num2);
+        }
+        return e;
+    }
+
+
+    [return: MarshalAsAttribute(UnmanagedType.U1)]
+    public static unsafe bool my(PwrScheme* e, int Index)
+    {
+        PwrScheme* v3 = (PwrScheme*)((nuint)e + 4);
+        v3->index = Index;
+        // The result of this read is ignored. Only the processor-policy read decides the return
+        // value, so a failed read here can leave stale policy data while the method still returns
+        // true.
+        ReadPwrScheme((uint)Index, (_POWER_POLICY*)((nuint)e + 8));
+        int num2;
+        if (ReadProcessorPwrScheme((uint)v3->index, (_MACHINE_PROCESSOR_POWER_POLICY*)((nuint)e + 152)) != 0)
+            num2 = 1;
+        else
+            num2 = 0;
+        // Native BOOLEAN results are bytes. Any nonzero value counts as success.
+        return ((num2 == 0) ? 0 : 1) != 0;
+    }
+
+    [return: MarshalAsAttribute(UnmanagedType.U1)]
+    public static unsafe bool mz(PwrScheme* e)
+    {
+        int num2;
+        // Reads the machine-wide policy, which is shared by all schemes, into the global block of
+        // this object.
+        if (ReadGlobalPwrPolicy((_GLOBAL_POWER_POLICY*)((nuint)e + 308)) != 0)
+            num2 = 1;
+        else
+            num2 = 0;
+        return ((num2 == 0) ? 0 : 1) != 0;
+    }
+    [return: MarshalAsAttribute(UnmanagedType.U1)]
+    public static unsafe bool nb(PwrScheme* e, int Index, sbyte* szName, sbyte* szDesc)
+    {
+        // WritePwrScheme takes the index by pointer and may store a new index there. The processor
+        // write therefore reads the index back from the same slot afterwards.
+        PwrScheme* v5 = (PwrScheme*)((nuint)e + 4);
+        v5->index = Index;
+        // Neither write result is checked. The method always returns true.
+        WritePwrScheme(((uint*)v5), szName, szDesc, (_POWER_POLICY*)((nuint)e + 8));
+        WriteProcessorPwrScheme((uint)v5->index, (_MACHINE_PROCESSOR_POWER_POLICY*)((nuint)e + 152));
+        return true;
+    }
+    [return: MarshalAsAttribute(UnmanagedType.U1)]
+    public static unsafe bool nc(PwrScheme* e, int Index)
+    {
+        PwrScheme* v3 = (PwrScheme*)((nuint)e + 4);
+        v3->index = Index;
+        // The delete result is ignored and true is always returned, so callers cannot tell whether
+        // a scheme was actually removed.
+        DeletePwrScheme((uint)Index);
+        return true;
+    }
+
+    public static unsafe int nd(PwrScheme* e)
+    {
+        int returnSpeedMode = default;
+        // Maps the stored disk type to a speed mode: 0→4, 1→2, 2→1, 3→3. Any other stored value
+        // gives 0. This is the inverse of the table in ne.
+        switch (e->diskType)
+        {
+            case 0:
+                returnSpeedMode = 4;
+                break;
+            case 1:
+                returnSpeedMode = 2;
+                break;
+            case 2:
+                returnSpeedMode = 1;
+                break;
+            case 3:
+                returnSpeedMode = 3;
+                break;
+        }
+
+        return returnSpeedMode;
+    }
+
+    [return: MarshalAsAttribute(UnmanagedType.U1)]
+    public static unsafe bool ne(PwrScheme* e, uint SpeedMode)
+    {
+        // The subtraction makes mode 1 the first case. Mode 0 wraps to a large unsigned value and
+        // matches no case, so modes outside 1..4 leave both fields unchanged while the method
+        // still returns true.
+        switch (SpeedMode - 1)
+        {
+            case 0:
+                e->diskType = 2;
+                e->diskTypeBattery = 2;
+                break;
+            case 1:
+                e->diskType = 1;
+                e->diskTypeBattery = 1;
+                break;
+            case 2:
+                e->diskType = 3;
+                e->diskTypeBattery = 3;
+                break;
+            case 3:
+                e->diskType = 0;
+                e->diskTypeBattery = 0;
+                break;
+        }
+        return true;
+    }
+
+    public static unsafe int nf(PwrScheme* e)
+    {
+        return e->minThrottleBattery;
+    }
+
+
+    [return: MarshalAsAttribute(UnmanagedType.U1)]
+    public static unsafe bool ng(PwrScheme* e, int Throttle)
+    {
+        // Only the low byte is kept. For example, 300 is stored as 44. Battery and sleeping get
+        // the same value, but the getter reads back only the battery field.
+        byte v3 = (byte)Throttle;
+        e->minThrottleBattery = v3;
+        e->minThrottleSleeping = v3;
+        return true;
+    }
+
+    /// <summary>
+    /// The stored value is in seconds and the getter returns whole minutes, rounding down. For
+    /// example, 900 gives 15 and 59 gives 0.
+    /// </summary>
+    public static unsafe uint nh(PwrScheme* e) => (uint)e->fanThrottleToleranceBattery / 60;
+
+    [return: MarshalAsAttribute(UnmanagedType.U1)]
+    public static unsafe bool ni(PwrScheme* e, uint Timer)
+    {
+        // Minutes are converted to seconds. For example, 15 becomes 900. Both fields get the same
+        // value so that the two always match.
+        uint v3 = Timer * 60;
+        e->fanThrottleToleranceBattery = (int)v3;
+        e->fanThrottleToleranceSleeping = (int)v3;
+        return true;
+    }
+
+    public static unsafe uint nj(PwrScheme* e) => (uint)e->fanThrottleTolerance / 60;
+
+    [return: MarshalAsAttribute(UnmanagedType.U1)]
+    public static unsafe bool nk(PwrScheme* e, uint Timer)
+    {
+        // Same conversion as in ni, applied to the fields that nj reads from.
+        uint v3 = Timer * 60;
+        e->fanThrottleTolerance = (int)v3;
+        e->field_76 = (int)v3;
+        return true;
+    }
+
+    public static unsafe uint nl(PwrScheme* e)
+    {
+        // A sleep time is reported only when the hibernate slot holds 2, the value nm writes, and
+        // no hybrid time is set. A nonzero inactivity time paired with any other action reports 0.
+        uint v1 = (uint)e->inactivityTimeoutBattery;
+        if (v1 != 0 && e->hybridSleepTimeoutBattery == 0)
+        {
+            if (e->hibernateTimeoutBattery == 2)
+                return v1 / 60;
+            else
+                return 0;
+        }
+        else
+        {
+            return v1 / 60;
+        }
+    }
+
+    [return: MarshalAsAttribute(UnmanagedType.U1)]
+    public static unsafe bool nm(PwrScheme* e, uint Timer)
+    {
+        bool returnBool;
+        uint v4 = Timer * 60;
+        // Nothing is written when suspend is not allowed, and false is returned. On success, AC
+        // and battery always receive the same timeout and action.
+        if (IsPwrSuspendAllowed() == 1)
+        {
+            e->inactivityTimeoutBattery = (int)v4;
+            e->hibernateTimeoutBattery = 2;
+            e->inactivityTimeoutAc = (int)v4;
+            e->hibernateTimeoutAc = 2;
+            returnBool = true;
+        }
+        else
+        {
+            returnBool = false;
+        }
+        return returnBool;
+    }
+
+    public static unsafe uint nn(PwrScheme* e)
+    {
+        // When no hybrid time is set, the inactivity time counts only if its action is not 2.
+        // Otherwise the result is the sum of the hybrid time and the sleep part, all in minutes.
+        uint v1 = (uint)e->inactivityTimeoutBattery;
+        if (v1 != 0 && e->hybridSleepTimeoutBattery == 0)
+        {
+            if (e->hibernateTimeoutBattery != 2)
+                return v1 / 60;
+            else
+                return 0u;
+        }
+        else
+        {
+            uint v2;
+            if (v1 != 0 && e->hybridSleepTimeoutBattery == 0)
+            {
+                if (e->hibernateTimeoutBattery == 2)
+                    v2 = v1 / 60;
+                else
+                    v2 = 0u;
+            }
+            else
+            {
+                v2 = v1 / 60;
+            }
+            // Example: an inactivity time of 600 and a hybrid time of 1200 give 10 + 20 = 30
+            // minutes.
+            return (uint)e->hybridSleepTimeoutBattery / 60 + v2;
+        }
+    }
+
+    [return: MarshalAsAttribute(UnmanagedType.U1)]
+    public static unsafe bool no(PwrScheme* e, uint Timer)
+    {
+        uint v2;
+        bool result;
+
+        // The hibernate time is stored relative to the existing inactivity timeout. When none is
+        // set, the full timer becomes the inactivity timeout with action 3, and the relative part
+        // is 0.
+        uint v3 = (uint)e->inactivityTimeoutBattery;
+        if (v3 == 0)
+        {
+            if (Timer != 0)
+            {
+                uint v4 = Timer * 60;
+                e->inactivityTimeoutBattery = (int)v4;
+                e->hibernateTimeoutBattery = 3;
+                e->inactivityTimeoutAc = (int)v4;
+                e->hibernateTimeoutAc = 3;
+            }
+            v2 = 0;
+        }
+        else if (Timer == 0)
+        {
+            v2 = 0;
+        }
+        else
+        {
+            // Example: an inactivity time of 600 (10 minutes) and a Timer of 30 give (30 − 10) ×
+            // 60 = 1200 seconds.
+            v2 = (Timer - v3 / 60) * 60;
+        }
+
+        // Any timeout written to the inactivity fields above is kept even when hibernation is not
+        // allowed. Only the relative part is skipped in that case.
+        if (IsPwrHibernateAllowed() == 1)
+        {
+            e->hybridSleepTimeoutBattery = (int)v2;
+            e->packedValueAcA = (int)v2;
+            result = true;
+        }
+        else
+        {
+            result = false;
+        }
+        return result;
+    }
+
+    public static unsafe void nq(PwrScheme* e, [MarshalAsAttribute(UnmanagedType.U1)] bool Enable, int Mode)
+    {
+        *(bool*)((nint)e + (Mode + 16) * 24) = Enable;
+        return;
+    }
+
+    public static unsafe void ns(PwrScheme* e, uint Level, int Mode)
+    {
+        *(int*)((nint)e + Mode * 24 + 388) = (int)Level;
+        return;
+    }
+
+    public static unsafe void nw(PwrScheme* e, int Action, int Mode)
+    {
+        // Maps the action selection 0..3 to the stored values 0, 2, 3 and 6, written at byte 392
+        // of the slot. Any other Action leaves the slot unchanged.
+        switch (Action)
+        {
+            case 0:
+                *(int*)((int)e + Mode * 24 + 392) = 0;
+                break;
+            case 1:
+                *(int*)((int)e + Mode * 24 + 392) = 2;
+                break;
+            case 2:
+                *(int*)((int)e + Mode * 24 + 392) = 3;
+                break;
+            case 3:
+                *(int*)((int)e + Mode * 24 + 392) = 6;
+                break;
+        }
+        return;
+    }
+
+    public static unsafe void oa(PwrScheme* e, int Action)
+    {
+        // AC and battery always get the same action. An Action outside 0..2 changes nothing.
+        switch (Action)
+        {
+            case 0:
+                e->thresholdLevel1AcAction = 0;
+                e->thresholdLevel1BatteryAction = 0;
+                break;
+            case 1:
+                e->thresholdLevel1AcAction = 2;
+                e->thresholdLevel1BatteryAction = 2;
+                break;
+            case 2:
+                e->thresholdLevel1AcAction = 3;
+                e->thresholdLevel1BatteryAction = 3;
+                break;
+        }
+        return;
+    }
+
+    public static unsafe void oc(PwrScheme* e, int Action)
+    {
+        // Cases 1 and 4 keep the action at 0 and put the choice into the packed value instead: 8
+        // for case 1 and 16 for case 4.
+        switch (Action)
+        {
+            case 0:
+                e->thresholdLevel2AcAction = 0;
+                e->thresholdLevel2BatteryAction = 0;
+                // Masking with −25 clears only bits 3 and 4, the values 8 and 16, keeping every
+                // other bit. The top bit is then set.
+                e->packedValueBB = e->packedValueBB & -25 | Int32.MinValue;
+                e->packedValueCB = e->packedValueCB & -25 | Int32.MinValue;
+                break;
+            case 1:
+                e->thresholdLevel2AcAction = 0;
+                e->thresholdLevel2BatteryAction = 0;
+                e->packedValueBB = 8;
+                e->packedValueCB = 8;
+                break;
+            case 2:
+                e->thresholdLevel2AcAction = 2;
+                e->thresholdLevel2BatteryAction = 2;
+                e->packedValueBB = 0;
+                e->packedValueCB = 0;
+                break;
+            case 3:
+                e->thresholdLevel2AcAction = 3;
+                e->thresholdLevel2BatteryAction = 3;
+                e->packedValueBB = 0;
+                e->packedValueCB = 0;
+                break;
+            case 4:
+                e->thresholdLevel2AcAction = 0;
+                e->thresholdLevel2BatteryAction = 0;
+                e->packedValueBB = 16;
+                e->packedValueCB = 16;
+                break;
+        }
+        return;
+    }
+
+    public static unsafe void oe(PwrScheme* e, int Action)
+    {
+        // Same mapping as oc, applied to the third alarm level.
+        switch (Action)
+        {
+            case 0:
+                e->thresholdLevel3AcAction = 0;
+                e->thresholdLevel3BatteryAction = 0;
+                e->packedValueDB = e->packedValueDB & -25 | Int32.MinValue;
+                e->packedValueEB = e->packedValueEB & -25 | Int32.MinValue;
+                break;
+            case 1:
+                e->thresholdLevel3AcAction = 0;
+                e->thresholdLevel3BatteryAction = 0;
+                e->packedValueDB = 8;
+                e->packedValueEB = 8;
+                break;
+            case 2:
+                e->thresholdLevel3AcAction = 2;
+                e->thresholdLevel3BatteryAction = 2;
+                e->packedValueDB = 0;
+                e->packedValueEB = 0;
+                break;
+            case 3:
+                e->thresholdLevel3AcAction = 3;
+                e->thresholdLevel3BatteryAction = 3;
+                e->packedValueDB = 0;
+                e->packedValueEB = 0;
+                break;
+            case 4:
+                e->thresholdLevel3AcAction = 0;
+                e->thresholdLevel3BatteryAction = 0;
+                e->packedValueDB = 16;
+                e->packedValueEB = 16;
+                break;
+        }
+    }
+
+    [return: MarshalAsAttribute(UnmanagedType.U1)]
+    public static unsafe bool of(PwrScheme* e) => (e->flags & 4) == 4;
+
+    /// <summary>
+    /// Bit 2 (value 4) is toggled, and every other flag bit is kept.
+    /// </summary>
+    public static unsafe void og(PwrScheme* e, [MarshalAsAttribute(UnmanagedType.U1)] bool Enable)
+    {
+        if (Enable)
+        {
+            e->flags = e->flags | 4;
+        }
+        else
+        {
+            e->flags = e->flags & -5;
+        }
+        return;
+    }
+
+    [return: MarshalAsAttribute(UnmanagedType.U1)]
+    public static unsafe bool oh(PwrScheme* e) => (e->flags & 1) == 1;
+    /// <summary>
+    /// Bit 0 (value 1) is toggled, and every other flag bit is kept.
+    /// </summary>
+    public static unsafe void oi(PwrScheme* e, [MarshalAsAttribute(UnmanagedType.U1)] bool Enable)
+    {
+        if (Enable)
+        {
+            e->flags = e->flags | 1;
+        }
+        else
+        {
+            e->flags = e->flags & -2;
+        }
+        return;
+    }
+
+    [return: MarshalAsAttribute(UnmanagedType.U1)]
+    public static unsafe bool oj(PwrScheme* e, [MarshalAsAttribute(UnmanagedType.U1)] bool Active)
+    {
+        // The processor policy is written before the permission check, and its result is ignored.
+        // It is therefore written even when the method returns false.
+        bool result = false;
+        PwrScheme* v4 = (PwrScheme*)((nuint)e + 4);
+        WriteProcessorPwrScheme((uint)v4->index, (_MACHINE_PROCESSOR_POWER_POLICY*)((nuint)e + 152));
+        if (CanUserWritePwrScheme() == 1)
+        {
+            PwrScheme* v6 = (PwrScheme*)((nuint)e + 8);
+            // The scheme is saved under the name and description held in the CurPolInUse fields.
+            // The index slot may be updated by this call before activation reads it.
+            if (WritePwrScheme(((uint*)v4), CurPolInUse_sName, CurPolInUse_sDesc, (_POWER_POLICY*)((nuint)v6)) != 0)
+            {
+                if (Active)
+                {
+                    // Passing null for the global policy activates the scheme without changing the
+                    // machine-wide policy.
+                    if (SetActivePwrScheme((uint)v4->index, null, (_POWER_POLICY*)((nuint)v6)) != 0)
+                    {
+                        result = true;
+                    }
+                }
+                else
+                {
+                    result = true;
+                }
+            }
+            else
+            {
+                result = false;
+            }
+        }
+
+        return result;
+    }
+    public static unsafe int IsEqualGUID(_GUID* rguid1, _GUID* rguid2)
+    {
+        // GUIDs are compared byte for byte over their full 16 bytes. The result is 1 when they are
+        // equal and 0 otherwise.
+        if (memcmp(((void*)rguid1), ((void*)rguid2), 16u) != 0)
+        {
+            return 0;
+        }
+        return 1;
+    }
+
+    public static unsafe int ol(_GUID* guidOne, _GUID* guidOther)
+    {
+        if (memcmp((void*)guidOne, (void*)guidOther, 16u) != 0)
+        {
+            return 0;
+        }
+        return 1;
+    }
+
+    public static unsafe IWbemObjectSink* op(IWbemObjectSink* e) => e;
+
+    public static unsafe IUnknown* oq(IUnknown* e) => e;
+
+    public static unsafe uint pa(EventSink* e)
+    {
+        // The reference count sits at byte 4 of the sink, and the new count is returned.
+        return (uint)InterlockedIncrement((int*)((nuint)e + 4));
+    }
+
+
+    public static unsafe int pf(EventSink* e, int lFlags, int hResult, ushort* strParam, IWbemClassObject* pObjParam)
+    {
+        // Status callbacks are accepted and ignored. Returning 0 reports success to the caller.
+        return 0;
+    }
+}
