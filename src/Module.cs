@@ -7,7 +7,9 @@ using System.Security;
 
 internal partial class Module
 {
-
+    // Native imports that nothing calls: kept apart so that Module loads without them.
+    internal static class NativeImports
+    {
     [DllImport("advapi32.dll", EntryPoint = "LogonUserA", SetLastError = true,
     CallingConvention = CallingConvention.StdCall)]
     [return: MarshalAsAttribute(UnmanagedType.Bool)]
@@ -46,25 +48,7 @@ internal partial class Module
     public static extern unsafe int WideCharToMultiByte(uint p0, uint p1, ushort* p2, int p3, sbyte* p4, int p5, sbyte* p6, int* p7);
 
     [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
-    public static extern unsafe void RaiseException(uint p0, uint p1, uint p2, uint* p3);
-
-    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
     public static extern unsafe void _CxxThrowException(void* p0, _s__ThrowInfo* p1);
-
-    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
-    public static extern unsafe void InitializeCriticalSection(_RTL_CRITICAL_SECTION* p0);
-
-    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
-    public static extern unsafe void DeleteCriticalSection(_RTL_CRITICAL_SECTION* p0);
-
-    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
-    public static extern unsafe uint SysStringByteLen(ushort* p0);
-
-    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
-    public static extern unsafe ushort* SysAllocStringByteLen(sbyte* p0, uint p1);
-
-    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
-    public static extern unsafe int VariantCopy(tagVARIANT* p0, tagVARIANT* p1);
 
     [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
     public static extern uint GetLastError();
@@ -106,9 +90,6 @@ internal partial class Module
     public static extern unsafe void* pk(uint p0);
 
     [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
-    public static extern unsafe void free(void* p0);
-
-    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
     public static extern unsafe int UnregisterClassA(sbyte* p0, HINSTANCE__* p1);
 
     [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
@@ -128,15 +109,6 @@ internal partial class Module
 
     [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
     public static extern unsafe int __CxxExceptionFilter(void* p0, void* p1, int p2, void* p3);
-
-    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
-    public static extern void _com_issue_error(int p0);
-
-    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
-    public static extern unsafe int InterlockedIncrement(int* p0);
-
-    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
-    public static extern unsafe void VariantInit(tagVARIANT* p0);
 
     [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
     public static extern unsafe int DeviceIoControl(void* p0, uint p1, void* p2, uint p3, void* p4, uint p5, uint* p6, _OVERLAPPED* p7);
@@ -184,45 +156,6 @@ internal partial class Module
     public static extern unsafe SC_HANDLE__* OpenSCManagerA(sbyte* p0, sbyte* p1, uint p2);
 
     [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
-    public static extern unsafe byte ReadProcessorPwrScheme(uint p0, _MACHINE_PROCESSOR_POWER_POLICY* p1);
-
-    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
-    public static extern unsafe byte ReadPwrScheme(uint p0, _POWER_POLICY* p1);
-
-    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
-    public static extern unsafe byte ReadGlobalPwrPolicy(_GLOBAL_POWER_POLICY* p0);
-
-    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
-    public static extern unsafe byte GetActivePwrScheme(uint* p0);
-
-    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
-    public static extern unsafe byte WriteProcessorPwrScheme(uint p0, _MACHINE_PROCESSOR_POWER_POLICY* p1);
-
-    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
-    public static extern unsafe byte WritePwrScheme(uint* p0, sbyte* p1, sbyte* p2, _POWER_POLICY* p3);
-
-    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
-    public static extern byte DeletePwrScheme(uint p0);
-
-    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
-    public static extern byte IsPwrSuspendAllowed();
-
-    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
-    public static extern byte IsPwrHibernateAllowed();
-
-    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
-    public static extern unsafe byte SetActivePwrScheme(uint p0, _GLOBAL_POWER_POLICY* p1, _POWER_POLICY* p2);
-
-    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
-    public static extern byte CanUserWritePwrScheme();
-
-    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
-    public static extern unsafe byte WriteGlobalPwrPolicy(_GLOBAL_POWER_POLICY* p0);
-
-    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
-    public static extern unsafe int memcmp(void* p0, void* p1, uint p2);
-
-    [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
     public static extern unsafe int VariantClear(tagVARIANT* p0);
 
     [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
@@ -250,12 +183,12 @@ internal partial class Module
 
     [MethodImplAttribute(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
     public static extern uint _WinMainCRTStartup();
+    }
 
     public static unsafe void* InterlockedExchangePointer(void** pp, void* pNew)
     {
-        // The pointer is passed through a 32-bit exchange, so only 32 bits of the old and new
-        // pointer values are carried.
-        return (void*)InterlockedExchange((int*)pp, (int)pNew);
+        // The whole pointer is exchanged, so all 64 bits of the old and new values are carried.
+        return (void*)System.Threading.Interlocked.Exchange(ref *(nint*)pp, (nint)pNew);
     }
 
     public static unsafe uint jz() => 3;
@@ -396,17 +329,17 @@ internal partial class Module
 
     public static unsafe void kz(ATL._ATL_WIN_MODULE70* e)
     {
-        // Three ints at byte 32 hold the atom buffer pointer followed by two counters. The buffer
-        // is freed once, and all three are zeroed so the module can be reused.
+        // The atom buffer pointer at byte 32 is followed by two int counters. The buffer is freed
+        // once, and all three are zeroed so the module can be reused.
         int* atoms = (int*)((nuint)e + 32);
-        void* ptr = (void*)atoms[0];
+        void* ptr = *(void**)atoms;
         if (ptr != null)
         {
             free(ptr);
-            atoms[0] = 0;
+            *(void**)atoms = null;
         }
-        atoms[1] = 0;
         atoms[2] = 0;
+        atoms[3] = 0;
     }
 
     public static unsafe ATL.CRegKey* lb(ATL.CRegKey* e, ATL.CRegKey* key)
@@ -620,7 +553,7 @@ internal partial class Module
     {
         // The shared data block is reused and its reference count, at byte 8, is incremented
         // instead of copying the string. A null source stays null.
-        int dataPointer = (int)s->m_Data;
+        nint dataPointer = (nint)s->m_Data;
         e->m_Data = (_bstr_t.Data_t*)(dataPointer);
         if (dataPointer != 0)
         {
@@ -634,7 +567,7 @@ internal partial class Module
         _bstr_t.Data_t* ptr = e->m_Data;
         if (ptr != null)
         {
-            InterlockedIncrement((int*)(((int)(ptr) + 8)));
+            InterlockedIncrement((int*)(((nint)(ptr) + 8)));
         }
     }
 
@@ -951,16 +884,16 @@ internal partial class Module
         switch (Action)
         {
             case 0:
-                *(int*)((int)e + Mode * 24 + 392) = 0;
+                *(int*)((nint)e + Mode * 24 + 392) = 0;
                 break;
             case 1:
-                *(int*)((int)e + Mode * 24 + 392) = 2;
+                *(int*)((nint)e + Mode * 24 + 392) = 2;
                 break;
             case 2:
-                *(int*)((int)e + Mode * 24 + 392) = 3;
+                *(int*)((nint)e + Mode * 24 + 392) = 3;
                 break;
             case 3:
-                *(int*)((int)e + Mode * 24 + 392) = 6;
+                *(int*)((nint)e + Mode * 24 + 392) = 6;
                 break;
         }
         return;

@@ -1,0 +1,169 @@
+using System;
+using System.Runtime.InteropServices;
+
+#nullable disable
+
+/// <summary>
+/// The start: reads, edits, saves, copies and deletes power schemes, and sets the device-protection
+/// state, through Module's methods on a real PwrScheme.
+/// </summary>
+internal static class Program
+{
+    const string Usage = "usage: show <index> | save <index> <name> <description> [setting=value ...] | copy <from> <to> <name> <description> | delete <index> | protect [flag=value ...]";
+
+    static unsafe int Main(string[] args)
+    {
+        PwrScheme* e = (PwrScheme*)NativeMemory.AllocZeroed((nuint)sizeof(PwrScheme));
+        string command = args.Length > 0 ? args[0] : "";
+        int index, to = 0;
+        if (command == "show" && args.Length == 2 && Number(args[1], out index))
+            return Show(e, index);
+        if (command == "save" && args.Length >= 4 && Number(args[1], out index))
+            return Save(e, index, args);
+        if (command == "copy" && args.Length == 5 && Number(args[1], out index) && Number(args[2], out to))
+        {
+            if (!Module.my(e, index))
+                return NotStored(index);
+            Module.nb(e, to, Ansi(args[3]), Ansi(args[4]));
+            return 0;
+        }
+        if (command == "delete" && args.Length == 2 && Number(args[1], out index))
+        {
+            Module.nc(e, index);
+            return 0;
+        }
+        if (command == "protect")
+            return Protect(args);
+        Console.Error.WriteLine(Usage);
+        return 1;
+    }
+
+    static unsafe int Show(PwrScheme* e, int index)
+    {
+        if (!Module.my(e, index))
+            return NotStored(index);
+        Module.mz(e);
+        uint active;
+        Console.WriteLine($"speed={Module.nd(e)}");
+        Console.WriteLine($"throttle={Module.nf(e)}");
+        Console.WriteLine($"monitor={Module.nh(e)}");
+        Console.WriteLine($"disk={Module.nj(e)}");
+        Console.WriteLine($"standby={Module.nl(e)}");
+        Console.WriteLine($"hibernate={Module.nn(e)}");
+        Console.WriteLine($"password={(Module.of(e) ? 1 : 0)}");
+        Console.WriteLine($"icon={(Module.oh(e) ? 1 : 0)}");
+        Console.WriteLine($"active={(Module.GetActivePwrScheme(&active) != 0 && active == index ? 1 : 0)}");
+        return 0;
+    }
+
+    static unsafe int Save(PwrScheme* e, int index, string[] args)
+    {
+        // A scheme that is not stored yet starts blank.
+        Module.my(e, index);
+        Module.mz(e);
+        bool active = false;
+        for (int i = 4; i < args.Length; i++)
+        {
+            if (!Setting(args[i], out string name, out int slot, out int value))
+                return 1;
+            bool result = true;
+            switch (name, slot)
+            {
+                case ("speed", -1): result = Module.ne(e, (uint)value); break;
+                case ("throttle", -1): result = Module.ng(e, value); break;
+                case ("monitor", -1): result = Module.ni(e, (uint)value); break;
+                case ("disk", -1): result = Module.nk(e, (uint)value); break;
+                case ("standby", -1): result = Module.nm(e, (uint)value); break;
+                case ("hibernate", -1): result = Module.no(e, (uint)value); break;
+                case ("password", -1): Module.og(e, value != 0); break;
+                case ("icon", -1): Module.oi(e, value != 0); break;
+                case ("lid", -1): Module.oa(e, value); break;
+                case ("power", -1): Module.oc(e, value); break;
+                case ("sleep", -1): Module.oe(e, value); break;
+                case ("active", -1): active = value == 1; break;
+                case ("alarm", >= 0): Module.nq(e, value != 0, slot); break;
+                case ("alarmlevel", >= 0): Module.ns(e, (uint)value, slot); break;
+                case ("alarmaction", >= 0): Module.nw(e, value, slot); break;
+                default: return Unknown(args[i]);
+            }
+            if (!result)
+                Console.WriteLine($"{args[i]}: false");
+        }
+        Module.CurPolInUse_sName = Ansi(args[2]);
+        Module.CurPolInUse_sDesc = Ansi(args[3]);
+        if (!Module.oj(e, active))
+        {
+            Console.Error.WriteLine($"save {index}: false");
+            return 1;
+        }
+        Module.WriteGlobalPwrPolicy((_GLOBAL_POWER_POLICY*)((nuint)e + 308));
+        return Show(e, index);
+    }
+
+    static unsafe int Protect(string[] args)
+    {
+        quavoVelFunc q;
+        quavoVelFunc* e = &q;
+        for (int i = 1; i < args.Length; i++)
+        {
+            if (!Setting(args[i], out string name, out int slot, out int value))
+                return 1;
+            switch (name, slot)
+            {
+                case ("hdd", -1): Module.lh(e, value); break;
+                case ("cdrom", -1): Module.lj(e, value); break;
+                case ("index", -1): Module.lm(e, value); break;
+                case ("tray", -1): Module.lo(e, value); break;
+                case ("hdduser", -1): Module.lq(e, value); break;
+                case ("shaking", -1): Module.lx(e, value); break;
+                case ("beeping", -1): Module.lz(e, value); break;
+                case ("boot", -1): Module.mb(e, value); break;
+                default: return Unknown(args[i]);
+            }
+        }
+        Console.WriteLine($"hdd={Module.li(e)}");
+        Console.WriteLine($"cdrom={Module.lk(e)}");
+        Console.WriteLine($"index={Module.ll(e)}");
+        Console.WriteLine($"tray={Module.ln(e)}");
+        Console.WriteLine($"hdduser={Module.lr(e)}");
+        Console.WriteLine($"shaking={Module.lw(e)}");
+        Console.WriteLine($"beeping={Module.ly(e)}");
+        Console.WriteLine($"boot={Module.ma(e)}");
+        return 0;
+    }
+
+    // Splits name=value; a name ending in an alarm slot 0..3 gives the slot, any other gives -1.
+    static bool Setting(string text, out string name, out int slot, out int value)
+    {
+        string[] parts = text.Split('=');
+        name = parts[0].TrimEnd('0', '1', '2', '3');
+        slot = name.Length == parts[0].Length - 1 ? parts[0][^1] - '0' : -1;
+        value = 0;
+        if (parts.Length == 2)
+            return Number(parts[1], out value);
+        Unknown(text);
+        return false;
+    }
+
+    static bool Number(string text, out int value)
+    {
+        if (int.TryParse(text, out value))
+            return true;
+        Console.Error.WriteLine($"not a number: {text}");
+        return false;
+    }
+
+    static int NotStored(int index)
+    {
+        Console.Error.WriteLine($"scheme {index} is not stored");
+        return 1;
+    }
+
+    static int Unknown(string setting)
+    {
+        Console.Error.WriteLine($"unknown setting: {setting}");
+        return 1;
+    }
+
+    static unsafe sbyte* Ansi(string text) => (sbyte*)Marshal.StringToHGlobalAnsi(text);
+}
