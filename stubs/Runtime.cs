@@ -13,11 +13,7 @@ internal partial class Module
 
     public static void _com_issue_error(int p0) => throw new COMException(null, p0);
 
-    public static unsafe void InitializeCriticalSection(_RTL_CRITICAL_SECTION* p0)
-    {
-        p0->LockSemaphore = GCHandle.ToIntPtr(GCHandle.Alloc(new object()));
-        p0->LockCount = -1;
-    }
+    public static unsafe void InitializeCriticalSection(_RTL_CRITICAL_SECTION* p0) => p0->LockSemaphore = GCHandle.ToIntPtr(GCHandle.Alloc(new object()));
 
     public static unsafe void DeleteCriticalSection(_RTL_CRITICAL_SECTION* p0)
     {

@@ -66,15 +66,11 @@ namespace ATL
 internal unsafe struct tagVARIANT
 {
     [FieldOffset(0)] public ushort vt;
-    [FieldOffset(8)] public int scode;
     [FieldOffset(8)] public ushort* bstrVal;
 }
 
-[StructLayout(LayoutKind.Explicit, Size = 24)]
-internal struct _variant_t
-{
-    [FieldOffset(0)] public ushort vt;
-}
+[StructLayout(LayoutKind.Sequential, Size = 24)]
+internal struct _variant_t { }
 
 internal unsafe struct _bstr_t
 {
@@ -95,7 +91,6 @@ internal struct _GUID { }
 internal struct _RTL_CRITICAL_SECTION
 {
     public nint LockSemaphore;
-    public int LockCount;
 }
 
 [StructLayout(LayoutKind.Sequential, Size = 144)]
