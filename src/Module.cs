@@ -573,11 +573,9 @@ internal partial class Module
 
     public static unsafe uint mq(_bstr_t.Data_t* e)
     {
-        // The count is read after the increment, so another thread may already have changed it by
-        // the time it is returned.
+        // The count that the increment itself returns is the one given back.
         int* refCount = (int*)((nuint)e + 8);
-        InterlockedIncrement(refCount);
-        return (uint)(*refCount);
+        return (uint)InterlockedIncrement(refCount);
     }
 
     public static unsafe _variant_t* mr(_variant_t* e, _variant_t* varSrc)
@@ -599,10 +597,9 @@ internal partial class Module
     {
         PwrScheme* v3 = (PwrScheme*)((nuint)e + 4);
         v3->index = Index;
-        // The result of this read is ignored. Only the processor-policy read decides the return
-        // value, so a failed read here can leave stale policy data while the method still returns
-        // true.
-        ReadPwrScheme((uint)Index, (_POWER_POLICY*)((nuint)e + 8));
+        // A failed policy read fails the method, as the processor-policy read does.
+        if (ReadPwrScheme((uint)Index, (_POWER_POLICY*)((nuint)e + 8)) == 0)
+            return false;
         int num2;
         if (ReadProcessorPwrScheme((uint)v3->index, (_MACHINE_PROCESSOR_POWER_POLICY*)((nuint)e + 152)) != 0)
             num2 = 1;
@@ -631,20 +628,18 @@ internal partial class Module
         // write therefore reads the index back from the same slot afterwards.
         PwrScheme* v5 = (PwrScheme*)((nuint)e + 4);
         v5->index = Index;
-        // Neither write result is checked. The method always returns true.
-        WritePwrScheme(((uint*)v5), szName, szDesc, (_POWER_POLICY*)((nuint)e + 8));
-        WriteProcessorPwrScheme((uint)v5->index, (_MACHINE_PROCESSOR_POWER_POLICY*)((nuint)e + 152));
-        return true;
+        // Either write failing fails the method.
+        if (WritePwrScheme(((uint*)v5), szName, szDesc, (_POWER_POLICY*)((nuint)e + 8)) == 0)
+            return false;
+        return WriteProcessorPwrScheme((uint)v5->index, (_MACHINE_PROCESSOR_POWER_POLICY*)((nuint)e + 152)) != 0;
     }
     [return: MarshalAsAttribute(UnmanagedType.U1)]
     public static unsafe bool nc(PwrScheme* e, int Index)
     {
         PwrScheme* v3 = (PwrScheme*)((nuint)e + 4);
         v3->index = Index;
-        // The delete result is ignored and true is always returned, so callers cannot tell whether
-        // a scheme was actually removed.
-        DeletePwrScheme((uint)Index);
-        return true;
+        // The delete result is returned, so callers can tell whether the scheme was removed.
+        return DeletePwrScheme((uint)Index) != 0;
     }
 
     public static unsafe int nd(PwrScheme* e)
@@ -824,10 +819,10 @@ internal partial class Module
         bool result;
 
         // The hibernate time is stored relative to the existing inactivity timeout. When none is
-        // set, the full timer becomes the inactivity timeout with action 3, and the relative part
-        // is 0.
+        // set, or the timer does not come after it, the full timer becomes the inactivity timeout
+        // with action 3, and the relative part is 0.
         uint v3 = (uint)e->inactivityTimeoutBattery;
-        if (v3 == 0)
+        if (v3 == 0 || Timer <= v3 / 60)
         {
             if (Timer != 0)
             {

@@ -24,13 +24,17 @@ internal static class Program
         {
             if (!Module.my(e, index))
                 return NotStored(index);
-            Module.nb(e, to, Ansi(args[3]), Ansi(args[4]));
-            return 0;
+            if (Module.nb(e, to, Ansi(args[3]), Ansi(args[4])))
+                return 0;
+            Console.Error.WriteLine($"copy {to}: false");
+            return 1;
         }
         if (command == "delete" && args.Length == 2 && Number(args[1], out index))
         {
-            Module.nc(e, index);
-            return 0;
+            if (Module.nc(e, index))
+                return 0;
+            Console.Error.WriteLine($"delete {index}: false");
+            return 1;
         }
         if (command == "protect")
             return Protect(args);

@@ -125,6 +125,11 @@ public unsafe class PwrSchemeTests
         Module.no(e, 30);
         Assert.Equal(1200, e->packedValueAcA);
         Assert.Equal([30u, 10u], new[] { Module.nn(e), Module.nl(e) });
+        e = New();
+        Module.no(e, 30);
+        Module.no(e, 10);
+        Assert.Equal([0, 0], new[] { e->hybridSleepTimeoutBattery, e->packedValueAcA });
+        Assert.Equal(10u, Module.nn(e));
     }
 
     [Fact]
