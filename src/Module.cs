@@ -834,10 +834,6 @@ internal partial class Module
             }
             v2 = 0;
         }
-        else if (Timer == 0)
-        {
-            v2 = 0;
-        }
         else
         {
             // Example: an inactivity time of 600 (10 minutes) and a Timer of 30 give (30 − 10) ×
