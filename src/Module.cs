@@ -240,18 +240,16 @@ internal partial class Module
 
     public static unsafe ATL.CComBSTR* km(ATL.CComBSTR* e, ATL.CComBSTR* src)
     {
-        (*e).m_str = null;
+        e->m_str = null;
         // The copy is cleared first, so a null source leaves the copy null and no error is raised.
-        var s = ((ushort*)((nuint)(*src).m_str));
-        if (s != null)
+        if (src->m_str != null)
         {
-            uint num;
             // Copying by byte length keeps embedded nulls and odd byte counts intact.
-            num = SysStringByteLen(s);
-            (*e).m_str = (ushort*)SysAllocStringByteLen(((sbyte*)((nuint)(*src).m_str)), num);
+            uint num = SysStringByteLen(src->m_str);
+            e->m_str = SysAllocStringByteLen((sbyte*)src->m_str, num);
             // A failed allocation of a non-null source is the only error case here. It is raised
             // through ke instead of being returned.
-            if (((((*src).m_str != null && e->m_str == null)) ? 1 : 0) != 0)
+            if (src->m_str != null && e->m_str == null)
             {
                 ke((-2147024882));
             }
@@ -290,7 +288,7 @@ internal partial class Module
         return e;
     }
 
-    public static unsafe int kq(ATL.CComVariant* e, tagVARIANT* pSrc) => (int)VariantCopy(((tagVARIANT*)e), pSrc);
+    public static unsafe int kq(ATL.CComVariant* e, tagVARIANT* pSrc) => VariantCopy((tagVARIANT*)e, pSrc);
 
     public static unsafe void kr(ATL.CComVariant* e, tagVARIANT* pSrc)
     {
@@ -600,26 +598,16 @@ internal partial class Module
         // A failed policy read fails the method, as the processor-policy read does.
         if (ReadPwrScheme((uint)Index, (_POWER_POLICY*)((nuint)e + 8)) == 0)
             return false;
-        int num2;
-        if (ReadProcessorPwrScheme((uint)v3->index, (_MACHINE_PROCESSOR_POWER_POLICY*)((nuint)e + 152)) != 0)
-            num2 = 1;
-        else
-            num2 = 0;
         // Native BOOLEAN results are bytes. Any nonzero value counts as success.
-        return ((num2 == 0) ? 0 : 1) != 0;
+        return ReadProcessorPwrScheme((uint)v3->index, (_MACHINE_PROCESSOR_POWER_POLICY*)((nuint)e + 152)) != 0;
     }
 
     [return: MarshalAsAttribute(UnmanagedType.U1)]
     public static unsafe bool mz(PwrScheme* e)
     {
-        int num2;
         // Reads the machine-wide policy, which is shared by all schemes, into the global block of
         // this object.
-        if (ReadGlobalPwrPolicy((_GLOBAL_POWER_POLICY*)((nuint)e + 308)) != 0)
-            num2 = 1;
-        else
-            num2 = 0;
-        return ((num2 == 0) ? 0 : 1) != 0;
+        return ReadGlobalPwrPolicy((_GLOBAL_POWER_POLICY*)((nuint)e + 308)) != 0;
     }
     [return: MarshalAsAttribute(UnmanagedType.U1)]
     public static unsafe bool nb(PwrScheme* e, int Index, sbyte* szName, sbyte* szDesc)
