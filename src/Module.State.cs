@@ -18,10 +18,10 @@ internal partial class Module
     public static unsafe sbyte* CurPolInUse_sName;
     public static unsafe sbyte* CurPolInUse_sDesc;
 
-    public static unsafe void ke(int hr)
+    public static unsafe void AtlThrow(int hr)
     {
-        // hr is raised as the ATL error, built by kd.
+        // hr is raised as the ATL error, built by Construct.
         ATL.CAtlException atlException;
-        throw new COMException(null, kd(&atlException, hr)->m_hr);
+        throw new COMException(null, Construct(&atlException, hr)->m_hr);
     }
 }

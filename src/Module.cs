@@ -191,21 +191,21 @@ internal partial class Module
         return (void*)System.Threading.Interlocked.Exchange(ref *(nint*)pp, (nint)pNew);
     }
 
-    public static unsafe uint jz() => 3;
+    public static unsafe uint _AtlGetConversionACP() => 3;
 
-    public static unsafe void kc(uint dwExceptionCode, uint dwExceptionFlags)
+    public static unsafe void _AtlRaiseException(uint dwExceptionCode, uint dwExceptionFlags)
     {
         // No arguments are passed, so the exception carries only its code and flags.
         RaiseException(dwExceptionCode, dwExceptionFlags, 0, null);
     }
 
-    public static unsafe ATL.CAtlException* kd(ATL.CAtlException* e, int hr)
+    public static unsafe ATL.CAtlException* Construct(ATL.CAtlException* e, int hr)
     {
         e->m_hr = hr;
         return e;
     }
 
-    public static unsafe int kg(ATL.CComCriticalSection* e)
+    public static unsafe int Init(ATL.CComCriticalSection* e)
     {
         int returnStatus = 0;
         try
@@ -230,15 +230,15 @@ internal partial class Module
         return returnStatus;
     }
 
-    public static unsafe int kh(ATL.CComCriticalSection* e)
+    public static unsafe int Term(ATL.CComCriticalSection* e)
     {
         DeleteCriticalSection((_RTL_CRITICAL_SECTION*)e);
         return 0;
     }
 
-    public static unsafe HINSTANCE__* ki(ATL.CAtlBaseModule* e) => e->m_hInst;
+    public static unsafe HINSTANCE__* GetModuleInstance(ATL.CAtlBaseModule* e) => e->m_hInst;
 
-    public static unsafe ATL.CComBSTR* km(ATL.CComBSTR* e, ATL.CComBSTR* src)
+    public static unsafe ATL.CComBSTR* Construct(ATL.CComBSTR* e, ATL.CComBSTR* src)
     {
         e->m_str = null;
         // The copy is cleared first, so a null source leaves the copy null and no error is raised.
@@ -248,16 +248,16 @@ internal partial class Module
             uint num = SysStringByteLen(src->m_str);
             e->m_str = SysAllocStringByteLen((sbyte*)src->m_str, num);
             // A failed allocation of a non-null source is the only error case here. It is raised
-            // through ke instead of being returned.
+            // through AtlThrow instead of being returned.
             if (src->m_str != null && e->m_str == null)
             {
-                ke((-2147024882));
+                AtlThrow((-2147024882));
             }
         }
         return e;
     }
 
-    public static unsafe ushort* kn(ATL.CComBSTR* e)
+    public static unsafe ushort* Copy(ATL.CComBSTR* e)
     {
         // The caller owns the returned string and must free it.
         var s = ((ushort*)((nuint)(*e).m_str));
@@ -270,9 +270,9 @@ internal partial class Module
     }
 
     [return: MarshalAsAttribute(UnmanagedType.U1)]
-    public static unsafe bool ko(ATL.CComBSTR* e) => e->m_str == null;
+    public static unsafe bool IsNull(ATL.CComBSTR* e) => e->m_str == null;
 
-    public static unsafe ATL.CComVariant* kp(ATL.CComVariant* e, ATL.CComVariant* varSrc)
+    public static unsafe ATL.CComVariant* Construct(ATL.CComVariant* e, ATL.CComVariant* varSrc)
     {
         // Clearing the type before the copy lets VariantCopy treat the destination as empty
         // instead of trying to free leftover contents.
@@ -288,9 +288,9 @@ internal partial class Module
         return e;
     }
 
-    public static unsafe int kq(ATL.CComVariant* e, tagVARIANT* pSrc) => VariantCopy((tagVARIANT*)e, pSrc);
+    public static unsafe int Copy(ATL.CComVariant* e, tagVARIANT* pSrc) => VariantCopy((tagVARIANT*)e, pSrc);
 
-    public static unsafe void kr(ATL.CComVariant* e, tagVARIANT* pSrc)
+    public static unsafe void InternalCopy(ATL.CComVariant* e, tagVARIANT* pSrc)
     {
         int num2 = VariantCopy(((tagVARIANT*)e), pSrc);
         if (num2 < 0)
@@ -301,7 +301,7 @@ internal partial class Module
     }
 
 
-    public static unsafe ATL.CHandle* ks(ATL.CHandle* e, ATL.CHandle* h)
+    public static unsafe ATL.CHandle* Construct(ATL.CHandle* e, ATL.CHandle* h)
     {
         // Ownership moves from h to e, and h is left null so that the handle is never owned by
         // both.
@@ -313,9 +313,9 @@ internal partial class Module
         return e;
     }
 
-    public static unsafe void kt(ATL.CHandle* e, void* h) => e->m_h = h;
+    public static unsafe void Attach(ATL.CHandle* e, void* h) => e->m_h = h;
 
-    public static unsafe void* ku(ATL.CHandle* e)
+    public static unsafe void* Detach(ATL.CHandle* e)
     {
         // The handle is detached without being closed. The caller becomes responsible for closing
         // it.
@@ -325,7 +325,7 @@ internal partial class Module
     }
 
 
-    public static unsafe void kz(ATL._ATL_WIN_MODULE70* e)
+    public static unsafe void Destruct(ATL._ATL_WIN_MODULE70* e)
     {
         // The atom buffer pointer at byte 32 is followed by two int counters. The buffer is freed
         // once, and all three are zeroed so the module can be reused.
@@ -340,9 +340,9 @@ internal partial class Module
         atoms[3] = 0;
     }
 
-    public static unsafe ATL.CRegKey* lb(ATL.CRegKey* e, ATL.CRegKey* key)
+    public static unsafe ATL.CRegKey* Construct(ATL.CRegKey* e, ATL.CRegKey* key)
     {
-        // Ownership of the key moves, and the source is left null, as in ks.
+        // Ownership of the key moves, and the source is left null, as with the handle.
         e->m_hKey = null;
         HKEY__* ptr;
         ptr = key->m_hKey;
@@ -351,7 +351,7 @@ internal partial class Module
         return e;
     }
 
-    public static unsafe HKEY__* lc(ATL.CRegKey* e)
+    public static unsafe HKEY__* Detach(ATL.CRegKey* e)
     {
         // The key is detached without being closed.
         HKEY__* ptr = e->m_hKey;
@@ -359,10 +359,10 @@ internal partial class Module
         return ptr;
     }
 
-    public static unsafe void ld(ATL.CRegKey* e, HKEY__* hKey) => e->m_hKey = hKey;
+    public static unsafe void Attach(ATL.CRegKey* e, HKEY__* hKey) => e->m_hKey = hKey;
 
 
-    public static unsafe int lf(ATL._ATL_WIN_MODULE70* pWinModule)
+    public static unsafe int AtlWinModuleInit(ATL._ATL_WIN_MODULE70* pWinModule)
     {
         // A null module or a size other than 44 is rejected before anything is written.
         if (pWinModule == null)
@@ -376,7 +376,7 @@ internal partial class Module
         *(int*)((nuint)pWinModule + 28) = 0;
         // The critical section lives at byte 4 of the module, and its result is what this method
         // returns.
-        return kg(((ATL.CComCriticalSection*)((nuint)pWinModule + 4)));
+        return Init(((ATL.CComCriticalSection*)((nuint)pWinModule + 4)));
     }
 
 
@@ -487,14 +487,14 @@ internal partial class Module
         return;
     }
 
-    public static unsafe ATL.at* mh(ATL.at* e)
+    public static unsafe ATL.CSimpleArray* Construct(ATL.CSimpleArray* e)
     {
         e->m_pData = null;
         e->m_nSize = 0;
         e->m_nAllocSize = 0;
         return e;
     }
-    public static unsafe void mi(ATL.at* e)
+    public static unsafe void Destruct(ATL.CSimpleArray* e)
     {
         // Frees the buffer and resets the size and capacity, so a second call does nothing
         // harmful.
@@ -509,10 +509,10 @@ internal partial class Module
         e->m_nAllocSize = 0;
     }
 
-    public static unsafe int mj(ATL.at* e) => e->m_nSize;
+    public static unsafe int GetSize(ATL.CSimpleArray* e) => e->m_nSize;
 
 
-    public static unsafe void mk(ATL.at* e)
+    public static unsafe void RemoveAll(ATL.CSimpleArray* e)
     {
         ushort* pData = (ushort*)(e->m_pData);
         ushort* ptr = pData;
@@ -525,7 +525,7 @@ internal partial class Module
         e->m_nAllocSize = 0;
     }
 
-    public static unsafe ushort* ml(ATL.at* e, int nIndex)
+    public static unsafe ushort* GetAt(ATL.CSimpleArray* e, int nIndex)
     {
         // Indices below 0 or at or beyond the size raise a noncontinuable exception instead of
         // returning a pointer. The null return after it is never reached in normal flow.
@@ -537,7 +537,7 @@ internal partial class Module
         return null;
     }
 
-    public static void mn(int hr)
+    public static void CheckError(int hr)
     {
         // Only failure codes, meaning negative HRESULTs, are raised. Success codes, including
         // positive ones, pass silently.
@@ -547,7 +547,7 @@ internal partial class Module
         }
     }
 
-    public static unsafe _bstr_t* mo(_bstr_t* e, _bstr_t* s)
+    public static unsafe _bstr_t* Construct(_bstr_t* e, _bstr_t* s)
     {
         // The shared data block is reused and its reference count, at byte 8, is incremented
         // instead of copying the string. A null source stays null.
@@ -560,7 +560,7 @@ internal partial class Module
 
         return e;
     }
-    public static unsafe void mp(_bstr_t* e)
+    public static unsafe void AddRef(_bstr_t* e)
     {
         _bstr_t.Data_t* ptr = e->m_Data;
         if (ptr != null)
@@ -569,14 +569,14 @@ internal partial class Module
         }
     }
 
-    public static unsafe uint mq(_bstr_t.Data_t* e)
+    public static unsafe uint AddRef(_bstr_t.Data_t* e)
     {
         // The count that the increment itself returns is the one given back.
         int* refCount = (int*)((nuint)e + 8);
         return (uint)InterlockedIncrement(refCount);
     }
 
-    public static unsafe _variant_t* mr(_variant_t* e, _variant_t* varSrc)
+    public static unsafe _variant_t* Construct(_variant_t* e, _variant_t* varSrc)
     {
         // The destination must be initialized before VariantCopy, which clears it first. A failed
         // copy raises a COM error instead of returning.
@@ -1064,7 +1064,7 @@ internal partial class Module
         return 1;
     }
 
-    public static unsafe int ol(_GUID* guidOne, _GUID* guidOther)
+    public static unsafe int InlineIsEqualGUID(_GUID* guidOne, _GUID* guidOther)
     {
         if (memcmp((void*)guidOne, (void*)guidOther, 16u) != 0)
         {
@@ -1077,14 +1077,14 @@ internal partial class Module
 
     public static unsafe IUnknown* oq(IUnknown* e) => e;
 
-    public static unsafe uint pa(EventSink* e)
+    public static unsafe uint AddRef(EventSink* e)
     {
         // The reference count sits at byte 4 of the sink, and the new count is returned.
         return (uint)InterlockedIncrement((int*)((nuint)e + 4));
     }
 
 
-    public static unsafe int pf(EventSink* e, int lFlags, int hResult, ushort* strParam, IWbemClassObject* pObjParam)
+    public static unsafe int SetStatus(EventSink* e, int lFlags, int hResult, ushort* strParam, IWbemClassObject* pObjParam)
     {
         // Status callbacks are accepted and ignored. Returning 0 reports success to the caller.
         return 0;

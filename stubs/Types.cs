@@ -53,7 +53,7 @@ namespace ATL
     }
 
     // A simple array of ushort elements.
-    internal unsafe struct at
+    internal unsafe struct CSimpleArray
     {
         public void* m_pData;
         public int m_nSize;
