@@ -380,7 +380,7 @@ internal partial class Module
     }
 
 
-    public static unsafe void lh(quavoVelFunc* e, int Set)
+    public static unsafe void SetHddWriteProtected(quavoVelFunc* e, int Set)
     {
         // Only 0 and 1 change the flag. Any other value leaves it unchanged.
         if (Set == 0)
@@ -395,93 +395,93 @@ internal partial class Module
         return;
     }
 
-    public static unsafe int li(quavoVelFunc* e)
+    public static unsafe int GetHddWriteProtected(quavoVelFunc* e)
     {
         return _isHddWriteProtected;
     }
 
 
-    public static unsafe void lj(quavoVelFunc* e, int Set2)
+    public static unsafe void SetCdRomWriteProtected(quavoVelFunc* e, int Set)
     {
         // Only 0 and 1 change the flag. Any other value leaves it unchanged.
-        if (Set2 == 0)
+        if (Set == 0)
         {
             _isCdRomWriteProtected = 0;
             return;
         }
-        if (Set2 == 1)
+        if (Set == 1)
         {
             _isCdRomWriteProtected = 1;
         }
         return;
     }
 
-    public static unsafe int lk(quavoVelFunc* e)
+    public static unsafe int GetCdRomWriteProtected(quavoVelFunc* e)
     {
         return _isCdRomWriteProtected;
     }
 
-    public static unsafe int ll(quavoVelFunc* e)
+    public static unsafe int GetIndexNumber(quavoVelFunc* e)
     {
         return _iIndexNumber;
     }
 
-    public static unsafe void lm(quavoVelFunc* e, int IndexNumber)
+    public static unsafe void SetIndexNumber(quavoVelFunc* e, int IndexNumber)
     {
         _iIndexNumber = IndexNumber;
         return;
     }
 
-    public static unsafe int ln(quavoVelFunc* e)
+    public static unsafe int GetTrayIconReceiverWasFound(quavoVelFunc* e)
     {
         return _iTrayIconReceiverWasFound;
     }
 
-    public static unsafe void lo(quavoVelFunc* e, int PWexistSet)
+    public static unsafe void SetTrayIconReceiverWasFound(quavoVelFunc* e, int WasFound)
     {
-        _iTrayIconReceiverWasFound = PWexistSet;
+        _iTrayIconReceiverWasFound = WasFound;
         return;
     }
 
-    public static unsafe void lq(quavoVelFunc* e, int HddStatus)
+    public static unsafe void SetHddWriteProtectedByUser(quavoVelFunc* e, int HddStatus)
     {
         _isHddWriteProtectedByUser = HddStatus;
         return;
     }
 
-    public static unsafe int lr(quavoVelFunc* e)
+    public static unsafe int GetHddWriteProtectedByUser(quavoVelFunc* e)
     {
         return _isHddWriteProtectedByUser;
     }
 
-    public static unsafe int lw(quavoVelFunc* e)
+    public static unsafe int GetShaking(quavoVelFunc* e)
     {
         return _isShaking;
     }
 
-    public static unsafe void lx(quavoVelFunc* e, int IsShakingNow)
+    public static unsafe void SetShaking(quavoVelFunc* e, int IsShakingNow)
     {
         _isShaking = IsShakingNow;
         return;
     }
 
-    public static unsafe int ly(quavoVelFunc* e)
+    public static unsafe int GetBeeping(quavoVelFunc* e)
     {
         return _isBeeping;
     }
 
-    public static unsafe void lz(quavoVelFunc* e, int IsBeepNow)
+    public static unsafe void SetBeeping(quavoVelFunc* e, int IsBeepNow)
     {
         _isBeeping = IsBeepNow;
         return;
     }
 
-    public static unsafe int ma(quavoVelFunc* e)
+    public static unsafe int GetBootStatusSet(quavoVelFunc* e)
     {
         return _isBootStatusSet;
     }
 
-    public static unsafe void mb(quavoVelFunc* e, int BootStatusSet)
+    public static unsafe void SetBootStatusSet(quavoVelFunc* e, int BootStatusSet)
     {
         _isBootStatusSet = BootStatusSet;
         return;

@@ -114,25 +114,25 @@ internal static class Program
                 return 1;
             switch (name, slot)
             {
-                case ("hdd", -1): Module.lh(e, value); break;
-                case ("cdrom", -1): Module.lj(e, value); break;
-                case ("index", -1): Module.lm(e, value); break;
-                case ("tray", -1): Module.lo(e, value); break;
-                case ("hdduser", -1): Module.lq(e, value); break;
-                case ("shaking", -1): Module.lx(e, value); break;
-                case ("beeping", -1): Module.lz(e, value); break;
-                case ("boot", -1): Module.mb(e, value); break;
+                case ("hdd", -1): Module.SetHddWriteProtected(e, value); break;
+                case ("cdrom", -1): Module.SetCdRomWriteProtected(e, value); break;
+                case ("index", -1): Module.SetIndexNumber(e, value); break;
+                case ("tray", -1): Module.SetTrayIconReceiverWasFound(e, value); break;
+                case ("hdduser", -1): Module.SetHddWriteProtectedByUser(e, value); break;
+                case ("shaking", -1): Module.SetShaking(e, value); break;
+                case ("beeping", -1): Module.SetBeeping(e, value); break;
+                case ("boot", -1): Module.SetBootStatusSet(e, value); break;
                 default: return Unknown(args[i]);
             }
         }
-        Console.WriteLine($"hdd={Module.li(e)}");
-        Console.WriteLine($"cdrom={Module.lk(e)}");
-        Console.WriteLine($"index={Module.ll(e)}");
-        Console.WriteLine($"tray={Module.ln(e)}");
-        Console.WriteLine($"hdduser={Module.lr(e)}");
-        Console.WriteLine($"shaking={Module.lw(e)}");
-        Console.WriteLine($"beeping={Module.ly(e)}");
-        Console.WriteLine($"boot={Module.ma(e)}");
+        Console.WriteLine($"hdd={Module.GetHddWriteProtected(e)}");
+        Console.WriteLine($"cdrom={Module.GetCdRomWriteProtected(e)}");
+        Console.WriteLine($"index={Module.GetIndexNumber(e)}");
+        Console.WriteLine($"tray={Module.GetTrayIconReceiverWasFound(e)}");
+        Console.WriteLine($"hdduser={Module.GetHddWriteProtectedByUser(e)}");
+        Console.WriteLine($"shaking={Module.GetShaking(e)}");
+        Console.WriteLine($"beeping={Module.GetBeeping(e)}");
+        Console.WriteLine($"boot={Module.GetBootStatusSet(e)}");
         return 0;
     }
 

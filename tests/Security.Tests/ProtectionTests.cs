@@ -10,28 +10,28 @@ public unsafe class ProtectionTests
     {
         quavoVelFunc q;
         quavoVelFunc* e = &q;
-        Module.lh(e, 1);
-        Module.lj(e, 1);
-        Module.lm(e, 3);
-        Module.lo(e, 4);
-        Module.lq(e, 5);
-        Module.lx(e, 6);
-        Module.lz(e, 7);
-        Module.mb(e, 8);
-        Assert.Equal([1, 1, 3, 4, 5, 6, 7, 8], new[] { Module.li(e), Module.lk(e), Module.ll(e), Module.ln(e), Module.lr(e), Module.lw(e), Module.ly(e), Module.ma(e) });
+        Module.SetHddWriteProtected(e, 1);
+        Module.SetCdRomWriteProtected(e, 1);
+        Module.SetIndexNumber(e, 3);
+        Module.SetTrayIconReceiverWasFound(e, 4);
+        Module.SetHddWriteProtectedByUser(e, 5);
+        Module.SetShaking(e, 6);
+        Module.SetBeeping(e, 7);
+        Module.SetBootStatusSet(e, 8);
+        Assert.Equal([1, 1, 3, 4, 5, 6, 7, 8], new[] { Module.GetHddWriteProtected(e), Module.GetCdRomWriteProtected(e), Module.GetIndexNumber(e), Module.GetTrayIconReceiverWasFound(e), Module.GetHddWriteProtectedByUser(e), Module.GetShaking(e), Module.GetBeeping(e), Module.GetBootStatusSet(e) });
     }
 
     [Fact]
-    public void LhAndLjTakeOnlyZeroAndOne()
+    public void HddAndCdRomProtectionTakeOnlyZeroAndOne()
     {
         quavoVelFunc q;
-        Module.lh(&q, 0);
-        Module.lj(&q, 1);
-        Module.lh(&q, 2);
-        Module.lj(&q, -1);
-        Assert.Equal([0, 1], new[] { Module.li(&q), Module.lk(&q) });
-        Module.lh(&q, 1);
-        Module.lj(&q, 0);
-        Assert.Equal([1, 0], new[] { Module.li(&q), Module.lk(&q) });
+        Module.SetHddWriteProtected(&q, 0);
+        Module.SetCdRomWriteProtected(&q, 1);
+        Module.SetHddWriteProtected(&q, 2);
+        Module.SetCdRomWriteProtected(&q, -1);
+        Assert.Equal([0, 1], new[] { Module.GetHddWriteProtected(&q), Module.GetCdRomWriteProtected(&q) });
+        Module.SetHddWriteProtected(&q, 1);
+        Module.SetCdRomWriteProtected(&q, 0);
+        Assert.Equal([1, 0], new[] { Module.GetHddWriteProtected(&q), Module.GetCdRomWriteProtected(&q) });
     }
 }
