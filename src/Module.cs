@@ -217,8 +217,8 @@ internal partial class Module
             // A structured exception raised by the initialization is turned into an HRESULT. One
             // specific exception code is reported as an out-of-memory result, and every other code
             // becomes a generic failure. The method returns 0 on success.
-            uint num = unchecked((uint)Marshal.GetExceptionCode());
-            if (num != unchecked((uint)(-1073741801)))
+            uint code = unchecked((uint)Marshal.GetExceptionCode());
+            if (code != unchecked((uint)(-1073741801)))
             {
                 returnStatus = (-2147467259);
             }
@@ -245,8 +245,8 @@ internal partial class Module
         if (src->m_str != null)
         {
             // Copying by byte length keeps embedded nulls and odd byte counts intact.
-            uint num = SysStringByteLen(src->m_str);
-            e->m_str = SysAllocStringByteLen((sbyte*)src->m_str, num);
+            uint byteLength = SysStringByteLen(src->m_str);
+            e->m_str = SysAllocStringByteLen((sbyte*)src->m_str, byteLength);
             // A failed allocation of a non-null source is the only error case here. It is raised
             // through AtlThrow instead of being returned.
             if (src->m_str != null && e->m_str == null)
@@ -277,13 +277,13 @@ internal partial class Module
         // Clearing the type before the copy lets VariantCopy treat the destination as empty
         // instead of trying to free leftover contents.
         e->vt = 0;
-        int num3 = VariantCopy(((tagVARIANT*)e), ((tagVARIANT*)varSrc));
+        int hr = VariantCopy(((tagVARIANT*)e), ((tagVARIANT*)varSrc));
         // On failure the variant holds type 10 with the failing HRESULT as its code, so callers
         // find the error in the value instead of getting an exception.
-        if (num3 < 0)
+        if (hr < 0)
         {
             e->vt = 10;
-            e->scode = num3;
+            e->scode = hr;
         }
         return e;
     }
@@ -292,11 +292,11 @@ internal partial class Module
 
     public static unsafe void InternalCopy(ATL.CComVariant* e, tagVARIANT* pSrc)
     {
-        int num2 = VariantCopy(((tagVARIANT*)e), pSrc);
-        if (num2 < 0)
+        int hr = VariantCopy(((tagVARIANT*)e), pSrc);
+        if (hr < 0)
         {
             e->vt = 10;
-            e->scode = num2;
+            e->scode = hr;
         }
     }
 
@@ -581,61 +581,61 @@ internal partial class Module
         // The destination must be initialized before VariantCopy, which clears it first. A failed
         // copy raises a COM error instead of returning.
         VariantInit((tagVARIANT*)e);
-        int num2 = VariantCopy((tagVARIANT*)e, (tagVARIANT*)varSrc);
-        if (num2 < 0)
+        int hr = VariantCopy((tagVARIANT*)e, (tagVARIANT*)varSrc);
+        if (hr < 0)
         {
-            _com_issue_error(num2);
+            _com_issue_error(hr);
         }
         return e;
     }
 
 
     [return: MarshalAsAttribute(UnmanagedType.U1)]
-    public static unsafe bool my(PwrScheme* e, int Index)
+    public static unsafe bool ReadScheme(PwrScheme* e, int Index)
     {
-        PwrScheme* v3 = (PwrScheme*)((nuint)e + 4);
-        v3->index = Index;
+        PwrScheme* indexSlot = (PwrScheme*)((nuint)e + 4);
+        indexSlot->index = Index;
         // A failed policy read fails the method, as the processor-policy read does.
         if (ReadPwrScheme((uint)Index, (_POWER_POLICY*)((nuint)e + 8)) == 0)
             return false;
         // Native BOOLEAN results are bytes. Any nonzero value counts as success.
-        return ReadProcessorPwrScheme((uint)v3->index, (_MACHINE_PROCESSOR_POWER_POLICY*)((nuint)e + 152)) != 0;
+        return ReadProcessorPwrScheme((uint)indexSlot->index, (_MACHINE_PROCESSOR_POWER_POLICY*)((nuint)e + 152)) != 0;
     }
 
     [return: MarshalAsAttribute(UnmanagedType.U1)]
-    public static unsafe bool mz(PwrScheme* e)
+    public static unsafe bool ReadGlobalPolicy(PwrScheme* e)
     {
         // Reads the machine-wide policy, which is shared by all schemes, into the global block of
         // this object.
         return ReadGlobalPwrPolicy((_GLOBAL_POWER_POLICY*)((nuint)e + 308)) != 0;
     }
     [return: MarshalAsAttribute(UnmanagedType.U1)]
-    public static unsafe bool nb(PwrScheme* e, int Index, sbyte* szName, sbyte* szDesc)
+    public static unsafe bool WriteScheme(PwrScheme* e, int Index, sbyte* szName, sbyte* szDesc)
     {
         // WritePwrScheme takes the index by pointer and may store a new index there. The processor
         // write therefore reads the index back from the same slot afterwards.
-        PwrScheme* v5 = (PwrScheme*)((nuint)e + 4);
-        v5->index = Index;
+        PwrScheme* indexSlot = (PwrScheme*)((nuint)e + 4);
+        indexSlot->index = Index;
         // Either write failing fails the method.
-        if (WritePwrScheme(((uint*)v5), szName, szDesc, (_POWER_POLICY*)((nuint)e + 8)) == 0)
+        if (WritePwrScheme(((uint*)indexSlot), szName, szDesc, (_POWER_POLICY*)((nuint)e + 8)) == 0)
             return false;
-        return WriteProcessorPwrScheme((uint)v5->index, (_MACHINE_PROCESSOR_POWER_POLICY*)((nuint)e + 152)) != 0;
+        return WriteProcessorPwrScheme((uint)indexSlot->index, (_MACHINE_PROCESSOR_POWER_POLICY*)((nuint)e + 152)) != 0;
     }
     [return: MarshalAsAttribute(UnmanagedType.U1)]
-    public static unsafe bool nc(PwrScheme* e, int Index)
+    public static unsafe bool DeleteScheme(PwrScheme* e, int Index)
     {
-        PwrScheme* v3 = (PwrScheme*)((nuint)e + 4);
-        v3->index = Index;
+        PwrScheme* indexSlot = (PwrScheme*)((nuint)e + 4);
+        indexSlot->index = Index;
         // The delete result is returned, so callers can tell whether the scheme was removed.
         return DeletePwrScheme((uint)Index) != 0;
     }
 
-    public static unsafe int nd(PwrScheme* e)
+    public static unsafe int GetSpeedMode(PwrScheme* e)
     {
         int returnSpeedMode = default;
-        // Maps the stored disk type to a speed mode: 0→4, 1→2, 2→1, 3→3. Any other stored value
-        // gives 0. This is the inverse of the table in ne.
-        switch (e->diskType)
+        // Maps the stored throttle policy to a speed mode: 0→4, 1→2, 2→1, 3→3. Any other stored
+        // value gives 0. This is the inverse of the table in SetSpeedMode.
+        switch (e->dynamicThrottleAc)
         {
             case 0:
                 returnSpeedMode = 4;
@@ -655,7 +655,7 @@ internal partial class Module
     }
 
     [return: MarshalAsAttribute(UnmanagedType.U1)]
-    public static unsafe bool ne(PwrScheme* e, uint SpeedMode)
+    public static unsafe bool SetSpeedMode(PwrScheme* e, uint SpeedMode)
     {
         // The subtraction makes mode 1 the first case. Mode 0 wraps to a large unsigned value and
         // matches no case, so modes outside 1..4 leave both fields unchanged while the method
@@ -663,39 +663,39 @@ internal partial class Module
         switch (SpeedMode - 1)
         {
             case 0:
-                e->diskType = 2;
-                e->diskTypeBattery = 2;
+                e->dynamicThrottleAc = 2;
+                e->dynamicThrottleBattery = 2;
                 break;
             case 1:
-                e->diskType = 1;
-                e->diskTypeBattery = 1;
+                e->dynamicThrottleAc = 1;
+                e->dynamicThrottleBattery = 1;
                 break;
             case 2:
-                e->diskType = 3;
-                e->diskTypeBattery = 3;
+                e->dynamicThrottleAc = 3;
+                e->dynamicThrottleBattery = 3;
                 break;
             case 3:
-                e->diskType = 0;
-                e->diskTypeBattery = 0;
+                e->dynamicThrottleAc = 0;
+                e->dynamicThrottleBattery = 0;
                 break;
         }
         return true;
     }
 
-    public static unsafe int nf(PwrScheme* e)
+    public static unsafe int GetMinThrottle(PwrScheme* e)
     {
         return e->minThrottleBattery;
     }
 
 
     [return: MarshalAsAttribute(UnmanagedType.U1)]
-    public static unsafe bool ng(PwrScheme* e, int Throttle)
+    public static unsafe bool SetMinThrottle(PwrScheme* e, int Throttle)
     {
-        // Only the low byte is kept. For example, 300 is stored as 44. Battery and sleeping get
+        // Only the low byte is kept. For example, 300 is stored as 44. AC and battery get
         // the same value, but the getter reads back only the battery field.
-        byte v3 = (byte)Throttle;
-        e->minThrottleBattery = v3;
-        e->minThrottleSleeping = v3;
+        byte throttle = (byte)Throttle;
+        e->minThrottleBattery = throttle;
+        e->minThrottleAc = throttle;
         return true;
     }
 
@@ -703,62 +703,64 @@ internal partial class Module
     /// The stored value is in seconds and the getter returns whole minutes, rounding down. For
     /// example, 900 gives 15 and 59 gives 0.
     /// </summary>
-    public static unsafe uint nh(PwrScheme* e) => (uint)e->fanThrottleToleranceBattery / 60;
+    public static unsafe uint GetMonitorTimeout(PwrScheme* e) => (uint)e->videoTimeoutBattery / 60;
 
     [return: MarshalAsAttribute(UnmanagedType.U1)]
-    public static unsafe bool ni(PwrScheme* e, uint Timer)
+    public static unsafe bool SetMonitorTimeout(PwrScheme* e, uint Timer)
     {
         // Minutes are converted to seconds. For example, 15 becomes 900. Both fields get the same
         // value so that the two always match.
-        uint v3 = Timer * 60;
-        e->fanThrottleToleranceBattery = (int)v3;
-        e->fanThrottleToleranceSleeping = (int)v3;
+        uint seconds = Timer * 60;
+        e->videoTimeoutBattery = (int)seconds;
+        e->videoTimeoutAc = (int)seconds;
         return true;
     }
 
-    public static unsafe uint nj(PwrScheme* e) => (uint)e->fanThrottleTolerance / 60;
+    public static unsafe uint GetDiskTimeout(PwrScheme* e) => (uint)e->spindownTimeoutAc / 60;
 
     [return: MarshalAsAttribute(UnmanagedType.U1)]
-    public static unsafe bool nk(PwrScheme* e, uint Timer)
+    public static unsafe bool SetDiskTimeout(PwrScheme* e, uint Timer)
     {
-        // Same conversion as in ni, applied to the fields that nj reads from.
-        uint v3 = Timer * 60;
-        e->fanThrottleTolerance = (int)v3;
-        e->field_76 = (int)v3;
+        // Same conversion as in SetMonitorTimeout, applied to the fields that GetDiskTimeout reads
+        // from.
+        uint seconds = Timer * 60;
+        e->spindownTimeoutAc = (int)seconds;
+        e->spindownTimeoutBattery = (int)seconds;
         return true;
     }
 
-    public static unsafe uint nl(PwrScheme* e)
+    public static unsafe uint GetStandbyTimeout(PwrScheme* e)
     {
-        // A sleep time is reported only when the hibernate slot holds 2, the value nm writes, and
-        // no hybrid time is set. A nonzero inactivity time paired with any other action reports 0.
-        uint v1 = (uint)e->inactivityTimeoutBattery;
-        if (v1 != 0 && e->hybridSleepTimeoutBattery == 0)
+        // A sleep time is reported only when the idle action holds 2, the value SetStandbyTimeout
+        // writes, and no relative hibernate time is set. A nonzero inactivity time paired with any
+        // other action reports 0.
+        uint timeout = (uint)e->inactivityTimeoutBattery;
+        if (timeout != 0 && e->dozeS4TimeoutBattery == 0)
         {
-            if (e->hibernateTimeoutBattery == 2)
-                return v1 / 60;
+            if (e->idleActionBattery == 2)
+                return timeout / 60;
             else
                 return 0;
         }
         else
         {
-            return v1 / 60;
+            return timeout / 60;
         }
     }
 
     [return: MarshalAsAttribute(UnmanagedType.U1)]
-    public static unsafe bool nm(PwrScheme* e, uint Timer)
+    public static unsafe bool SetStandbyTimeout(PwrScheme* e, uint Timer)
     {
         bool returnBool;
-        uint v4 = Timer * 60;
+        uint seconds = Timer * 60;
         // Nothing is written when suspend is not allowed, and false is returned. On success, AC
         // and battery always receive the same timeout and action.
         if (IsPwrSuspendAllowed() == 1)
         {
-            e->inactivityTimeoutBattery = (int)v4;
-            e->hibernateTimeoutBattery = 2;
-            e->inactivityTimeoutAc = (int)v4;
-            e->hibernateTimeoutAc = 2;
+            e->inactivityTimeoutBattery = (int)seconds;
+            e->idleActionBattery = 2;
+            e->inactivityTimeoutAc = (int)seconds;
+            e->idleActionAc = 2;
             returnBool = true;
         }
         else
@@ -768,73 +770,74 @@ internal partial class Module
         return returnBool;
     }
 
-    public static unsafe uint nn(PwrScheme* e)
+    public static unsafe uint GetHibernateTimeout(PwrScheme* e)
     {
-        // When no hybrid time is set, the inactivity time counts only if its action is not 2.
-        // Otherwise the result is the sum of the hybrid time and the sleep part, all in minutes.
-        uint v1 = (uint)e->inactivityTimeoutBattery;
-        if (v1 != 0 && e->hybridSleepTimeoutBattery == 0)
+        // When no relative hibernate time is set, the inactivity time counts only if its action is
+        // not 2. Otherwise the result is the sum of the relative time and the sleep part, all in
+        // minutes.
+        uint timeout = (uint)e->inactivityTimeoutBattery;
+        if (timeout != 0 && e->dozeS4TimeoutBattery == 0)
         {
-            if (e->hibernateTimeoutBattery != 2)
-                return v1 / 60;
+            if (e->idleActionBattery != 2)
+                return timeout / 60;
             else
                 return 0u;
         }
         else
         {
-            uint v2;
-            if (v1 != 0 && e->hybridSleepTimeoutBattery == 0)
+            uint sleepMinutes;
+            if (timeout != 0 && e->dozeS4TimeoutBattery == 0)
             {
-                if (e->hibernateTimeoutBattery == 2)
-                    v2 = v1 / 60;
+                if (e->idleActionBattery == 2)
+                    sleepMinutes = timeout / 60;
                 else
-                    v2 = 0u;
+                    sleepMinutes = 0u;
             }
             else
             {
-                v2 = v1 / 60;
+                sleepMinutes = timeout / 60;
             }
-            // Example: an inactivity time of 600 and a hybrid time of 1200 give 10 + 20 = 30
+            // Example: an inactivity time of 600 and a relative time of 1200 give 10 + 20 = 30
             // minutes.
-            return (uint)e->hybridSleepTimeoutBattery / 60 + v2;
+            return (uint)e->dozeS4TimeoutBattery / 60 + sleepMinutes;
         }
     }
 
     [return: MarshalAsAttribute(UnmanagedType.U1)]
-    public static unsafe bool no(PwrScheme* e, uint Timer)
+    public static unsafe bool SetHibernateTimeout(PwrScheme* e, uint Timer)
     {
-        uint v2;
+        uint relative;
         bool result;
 
         // The hibernate time is stored relative to the existing inactivity timeout. When none is
         // set, or the timer does not come after it, the full timer becomes the inactivity timeout
         // with action 3, and the relative part is 0.
-        uint v3 = (uint)e->inactivityTimeoutBattery;
-        if (v3 == 0 || Timer <= v3 / 60)
+        uint timeout = (uint)e->inactivityTimeoutBattery;
+        if (timeout == 0 || Timer <= timeout / 60)
         {
             if (Timer != 0)
             {
-                uint v4 = Timer * 60;
-                e->inactivityTimeoutBattery = (int)v4;
-                e->hibernateTimeoutBattery = 3;
-                e->inactivityTimeoutAc = (int)v4;
-                e->hibernateTimeoutAc = 3;
+                uint seconds = Timer * 60;
+                e->inactivityTimeoutBattery = (int)seconds;
+                e->idleActionBattery = 3;
+                e->inactivityTimeoutAc = (int)seconds;
+                e->idleActionAc = 3;
             }
-            v2 = 0;
+            relative = 0;
         }
         else
         {
             // Example: an inactivity time of 600 (10 minutes) and a Timer of 30 give (30 − 10) ×
             // 60 = 1200 seconds.
-            v2 = (Timer - v3 / 60) * 60;
+            relative = (Timer - timeout / 60) * 60;
         }
 
         // Any timeout written to the inactivity fields above is kept even when hibernation is not
         // allowed. Only the relative part is skipped in that case.
         if (IsPwrHibernateAllowed() == 1)
         {
-            e->hybridSleepTimeoutBattery = (int)v2;
-            e->packedValueAcA = (int)v2;
+            e->dozeS4TimeoutBattery = (int)relative;
+            e->dozeS4TimeoutAc = (int)relative;
             result = true;
         }
         else
@@ -844,19 +847,19 @@ internal partial class Module
         return result;
     }
 
-    public static unsafe void nq(PwrScheme* e, [MarshalAsAttribute(UnmanagedType.U1)] bool Enable, int Mode)
+    public static unsafe void SetAlarmEnable(PwrScheme* e, [MarshalAsAttribute(UnmanagedType.U1)] bool Enable, int Mode)
     {
         *(bool*)((nint)e + (Mode + 16) * 24) = Enable;
         return;
     }
 
-    public static unsafe void ns(PwrScheme* e, uint Level, int Mode)
+    public static unsafe void SetAlarmLevel(PwrScheme* e, uint Level, int Mode)
     {
         *(int*)((nint)e + Mode * 24 + 388) = (int)Level;
         return;
     }
 
-    public static unsafe void nw(PwrScheme* e, int Action, int Mode)
+    public static unsafe void SetAlarmAction(PwrScheme* e, int Action, int Mode)
     {
         // Maps the action selection 0..3 to the stored values 0, 2, 3 and 6, written at byte 392
         // of the slot. Any other Action leaves the slot unchanged.
@@ -878,114 +881,114 @@ internal partial class Module
         return;
     }
 
-    public static unsafe void oa(PwrScheme* e, int Action)
+    public static unsafe void SetLidCloseAction(PwrScheme* e, int Action)
     {
         // AC and battery always get the same action. An Action outside 0..2 changes nothing.
         switch (Action)
         {
             case 0:
-                e->thresholdLevel1AcAction = 0;
-                e->thresholdLevel1BatteryAction = 0;
+                e->lidCloseAcAction = 0;
+                e->lidCloseBatteryAction = 0;
                 break;
             case 1:
-                e->thresholdLevel1AcAction = 2;
-                e->thresholdLevel1BatteryAction = 2;
+                e->lidCloseAcAction = 2;
+                e->lidCloseBatteryAction = 2;
                 break;
             case 2:
-                e->thresholdLevel1AcAction = 3;
-                e->thresholdLevel1BatteryAction = 3;
+                e->lidCloseAcAction = 3;
+                e->lidCloseBatteryAction = 3;
                 break;
         }
         return;
     }
 
-    public static unsafe void oc(PwrScheme* e, int Action)
+    public static unsafe void SetPowerButtonAction(PwrScheme* e, int Action)
     {
-        // Cases 1 and 4 keep the action at 0 and put the choice into the packed value instead: 8
+        // Cases 1 and 4 keep the action at 0 and put the choice into the event code instead: 8
         // for case 1 and 16 for case 4.
         switch (Action)
         {
             case 0:
-                e->thresholdLevel2AcAction = 0;
-                e->thresholdLevel2BatteryAction = 0;
+                e->powerButtonAcAction = 0;
+                e->powerButtonBatteryAction = 0;
                 // Masking with −25 clears only bits 3 and 4, the values 8 and 16, keeping every
                 // other bit. The top bit is then set.
-                e->packedValueBB = e->packedValueBB & -25 | Int32.MinValue;
-                e->packedValueCB = e->packedValueCB & -25 | Int32.MinValue;
+                e->powerButtonAcEventCode = e->powerButtonAcEventCode & -25 | Int32.MinValue;
+                e->powerButtonBatteryEventCode = e->powerButtonBatteryEventCode & -25 | Int32.MinValue;
                 break;
             case 1:
-                e->thresholdLevel2AcAction = 0;
-                e->thresholdLevel2BatteryAction = 0;
-                e->packedValueBB = 8;
-                e->packedValueCB = 8;
+                e->powerButtonAcAction = 0;
+                e->powerButtonBatteryAction = 0;
+                e->powerButtonAcEventCode = 8;
+                e->powerButtonBatteryEventCode = 8;
                 break;
             case 2:
-                e->thresholdLevel2AcAction = 2;
-                e->thresholdLevel2BatteryAction = 2;
-                e->packedValueBB = 0;
-                e->packedValueCB = 0;
+                e->powerButtonAcAction = 2;
+                e->powerButtonBatteryAction = 2;
+                e->powerButtonAcEventCode = 0;
+                e->powerButtonBatteryEventCode = 0;
                 break;
             case 3:
-                e->thresholdLevel2AcAction = 3;
-                e->thresholdLevel2BatteryAction = 3;
-                e->packedValueBB = 0;
-                e->packedValueCB = 0;
+                e->powerButtonAcAction = 3;
+                e->powerButtonBatteryAction = 3;
+                e->powerButtonAcEventCode = 0;
+                e->powerButtonBatteryEventCode = 0;
                 break;
             case 4:
-                e->thresholdLevel2AcAction = 0;
-                e->thresholdLevel2BatteryAction = 0;
-                e->packedValueBB = 16;
-                e->packedValueCB = 16;
+                e->powerButtonAcAction = 0;
+                e->powerButtonBatteryAction = 0;
+                e->powerButtonAcEventCode = 16;
+                e->powerButtonBatteryEventCode = 16;
                 break;
         }
         return;
     }
 
-    public static unsafe void oe(PwrScheme* e, int Action)
+    public static unsafe void SetSleepButtonAction(PwrScheme* e, int Action)
     {
-        // Same mapping as oc, applied to the third alarm level.
+        // Same mapping as SetPowerButtonAction, applied to the sleep button.
         switch (Action)
         {
             case 0:
-                e->thresholdLevel3AcAction = 0;
-                e->thresholdLevel3BatteryAction = 0;
-                e->packedValueDB = e->packedValueDB & -25 | Int32.MinValue;
-                e->packedValueEB = e->packedValueEB & -25 | Int32.MinValue;
+                e->sleepButtonAcAction = 0;
+                e->sleepButtonBatteryAction = 0;
+                e->sleepButtonAcEventCode = e->sleepButtonAcEventCode & -25 | Int32.MinValue;
+                e->sleepButtonBatteryEventCode = e->sleepButtonBatteryEventCode & -25 | Int32.MinValue;
                 break;
             case 1:
-                e->thresholdLevel3AcAction = 0;
-                e->thresholdLevel3BatteryAction = 0;
-                e->packedValueDB = 8;
-                e->packedValueEB = 8;
+                e->sleepButtonAcAction = 0;
+                e->sleepButtonBatteryAction = 0;
+                e->sleepButtonAcEventCode = 8;
+                e->sleepButtonBatteryEventCode = 8;
                 break;
             case 2:
-                e->thresholdLevel3AcAction = 2;
-                e->thresholdLevel3BatteryAction = 2;
-                e->packedValueDB = 0;
-                e->packedValueEB = 0;
+                e->sleepButtonAcAction = 2;
+                e->sleepButtonBatteryAction = 2;
+                e->sleepButtonAcEventCode = 0;
+                e->sleepButtonBatteryEventCode = 0;
                 break;
             case 3:
-                e->thresholdLevel3AcAction = 3;
-                e->thresholdLevel3BatteryAction = 3;
-                e->packedValueDB = 0;
-                e->packedValueEB = 0;
+                e->sleepButtonAcAction = 3;
+                e->sleepButtonBatteryAction = 3;
+                e->sleepButtonAcEventCode = 0;
+                e->sleepButtonBatteryEventCode = 0;
                 break;
             case 4:
-                e->thresholdLevel3AcAction = 0;
-                e->thresholdLevel3BatteryAction = 0;
-                e->packedValueDB = 16;
-                e->packedValueEB = 16;
+                e->sleepButtonAcAction = 0;
+                e->sleepButtonBatteryAction = 0;
+                e->sleepButtonAcEventCode = 16;
+                e->sleepButtonBatteryEventCode = 16;
                 break;
         }
     }
 
     [return: MarshalAsAttribute(UnmanagedType.U1)]
-    public static unsafe bool of(PwrScheme* e) => (e->flags & 4) == 4;
+    public static unsafe bool GetPasswordOnResume(PwrScheme* e) => (e->flags & 4) == 4;
 
     /// <summary>
     /// Bit 2 (value 4) is toggled, and every other flag bit is kept.
     /// </summary>
-    public static unsafe void og(PwrScheme* e, [MarshalAsAttribute(UnmanagedType.U1)] bool Enable)
+    public static unsafe void SetPasswordOnResume(PwrScheme* e, [MarshalAsAttribute(UnmanagedType.U1)] bool Enable)
     {
         if (Enable)
         {
@@ -999,11 +1002,11 @@ internal partial class Module
     }
 
     [return: MarshalAsAttribute(UnmanagedType.U1)]
-    public static unsafe bool oh(PwrScheme* e) => (e->flags & 1) == 1;
+    public static unsafe bool GetBatteryMeter(PwrScheme* e) => (e->flags & 1) == 1;
     /// <summary>
     /// Bit 0 (value 1) is toggled, and every other flag bit is kept.
     /// </summary>
-    public static unsafe void oi(PwrScheme* e, [MarshalAsAttribute(UnmanagedType.U1)] bool Enable)
+    public static unsafe void SetBatteryMeter(PwrScheme* e, [MarshalAsAttribute(UnmanagedType.U1)] bool Enable)
     {
         if (Enable)
         {
@@ -1017,25 +1020,25 @@ internal partial class Module
     }
 
     [return: MarshalAsAttribute(UnmanagedType.U1)]
-    public static unsafe bool oj(PwrScheme* e, [MarshalAsAttribute(UnmanagedType.U1)] bool Active)
+    public static unsafe bool Save(PwrScheme* e, [MarshalAsAttribute(UnmanagedType.U1)] bool Active)
     {
         // The processor policy is written before the permission check, and its result is ignored.
         // It is therefore written even when the method returns false.
         bool result = false;
-        PwrScheme* v4 = (PwrScheme*)((nuint)e + 4);
-        WriteProcessorPwrScheme((uint)v4->index, (_MACHINE_PROCESSOR_POWER_POLICY*)((nuint)e + 152));
+        PwrScheme* indexSlot = (PwrScheme*)((nuint)e + 4);
+        WriteProcessorPwrScheme((uint)indexSlot->index, (_MACHINE_PROCESSOR_POWER_POLICY*)((nuint)e + 152));
         if (CanUserWritePwrScheme() == 1)
         {
-            PwrScheme* v6 = (PwrScheme*)((nuint)e + 8);
+            PwrScheme* policy = (PwrScheme*)((nuint)e + 8);
             // The scheme is saved under the name and description held in the CurPolInUse fields.
             // The index slot may be updated by this call before activation reads it.
-            if (WritePwrScheme(((uint*)v4), CurPolInUse_sName, CurPolInUse_sDesc, (_POWER_POLICY*)((nuint)v6)) != 0)
+            if (WritePwrScheme(((uint*)indexSlot), CurPolInUse_sName, CurPolInUse_sDesc, (_POWER_POLICY*)((nuint)policy)) != 0)
             {
                 if (Active)
                 {
                     // Passing null for the global policy activates the scheme without changing the
                     // machine-wide policy.
-                    if (SetActivePwrScheme((uint)v4->index, null, (_POWER_POLICY*)((nuint)v6)) != 0)
+                    if (SetActivePwrScheme((uint)indexSlot->index, null, (_POWER_POLICY*)((nuint)policy)) != 0)
                     {
                         result = true;
                     }

@@ -22,16 +22,16 @@ internal static class Program
             return Save(e, index, args);
         if (command == "copy" && args.Length == 5 && Number(args[1], out index) && Number(args[2], out to))
         {
-            if (!Module.my(e, index))
+            if (!Module.ReadScheme(e, index))
                 return NotStored(index);
-            if (Module.nb(e, to, Ansi(args[3]), Ansi(args[4])))
+            if (Module.WriteScheme(e, to, Ansi(args[3]), Ansi(args[4])))
                 return 0;
             Console.Error.WriteLine($"copy {to}: false");
             return 1;
         }
         if (command == "delete" && args.Length == 2 && Number(args[1], out index))
         {
-            if (Module.nc(e, index))
+            if (Module.DeleteScheme(e, index))
                 return 0;
             Console.Error.WriteLine($"delete {index}: false");
             return 1;
@@ -44,18 +44,18 @@ internal static class Program
 
     static unsafe int Show(PwrScheme* e, int index)
     {
-        if (!Module.my(e, index))
+        if (!Module.ReadScheme(e, index))
             return NotStored(index);
-        Module.mz(e);
+        Module.ReadGlobalPolicy(e);
         uint active;
-        Console.WriteLine($"speed={Module.nd(e)}");
-        Console.WriteLine($"throttle={Module.nf(e)}");
-        Console.WriteLine($"monitor={Module.nh(e)}");
-        Console.WriteLine($"disk={Module.nj(e)}");
-        Console.WriteLine($"standby={Module.nl(e)}");
-        Console.WriteLine($"hibernate={Module.nn(e)}");
-        Console.WriteLine($"password={(Module.of(e) ? 1 : 0)}");
-        Console.WriteLine($"icon={(Module.oh(e) ? 1 : 0)}");
+        Console.WriteLine($"speed={Module.GetSpeedMode(e)}");
+        Console.WriteLine($"throttle={Module.GetMinThrottle(e)}");
+        Console.WriteLine($"monitor={Module.GetMonitorTimeout(e)}");
+        Console.WriteLine($"disk={Module.GetDiskTimeout(e)}");
+        Console.WriteLine($"standby={Module.GetStandbyTimeout(e)}");
+        Console.WriteLine($"hibernate={Module.GetHibernateTimeout(e)}");
+        Console.WriteLine($"password={(Module.GetPasswordOnResume(e) ? 1 : 0)}");
+        Console.WriteLine($"icon={(Module.GetBatteryMeter(e) ? 1 : 0)}");
         Console.WriteLine($"active={(Module.GetActivePwrScheme(&active) != 0 && active == index ? 1 : 0)}");
         return 0;
     }
@@ -63,8 +63,8 @@ internal static class Program
     static unsafe int Save(PwrScheme* e, int index, string[] args)
     {
         // A scheme that is not stored yet starts blank.
-        Module.my(e, index);
-        Module.mz(e);
+        Module.ReadScheme(e, index);
+        Module.ReadGlobalPolicy(e);
         bool active = false;
         for (int i = 4; i < args.Length; i++)
         {
@@ -73,21 +73,21 @@ internal static class Program
             bool result = true;
             switch (name, slot)
             {
-                case ("speed", -1): result = Module.ne(e, (uint)value); break;
-                case ("throttle", -1): result = Module.ng(e, value); break;
-                case ("monitor", -1): result = Module.ni(e, (uint)value); break;
-                case ("disk", -1): result = Module.nk(e, (uint)value); break;
-                case ("standby", -1): result = Module.nm(e, (uint)value); break;
-                case ("hibernate", -1): result = Module.no(e, (uint)value); break;
-                case ("password", -1): Module.og(e, value != 0); break;
-                case ("icon", -1): Module.oi(e, value != 0); break;
-                case ("lid", -1): Module.oa(e, value); break;
-                case ("power", -1): Module.oc(e, value); break;
-                case ("sleep", -1): Module.oe(e, value); break;
+                case ("speed", -1): result = Module.SetSpeedMode(e, (uint)value); break;
+                case ("throttle", -1): result = Module.SetMinThrottle(e, value); break;
+                case ("monitor", -1): result = Module.SetMonitorTimeout(e, (uint)value); break;
+                case ("disk", -1): result = Module.SetDiskTimeout(e, (uint)value); break;
+                case ("standby", -1): result = Module.SetStandbyTimeout(e, (uint)value); break;
+                case ("hibernate", -1): result = Module.SetHibernateTimeout(e, (uint)value); break;
+                case ("password", -1): Module.SetPasswordOnResume(e, value != 0); break;
+                case ("icon", -1): Module.SetBatteryMeter(e, value != 0); break;
+                case ("lid", -1): Module.SetLidCloseAction(e, value); break;
+                case ("power", -1): Module.SetPowerButtonAction(e, value); break;
+                case ("sleep", -1): Module.SetSleepButtonAction(e, value); break;
                 case ("active", -1): active = value == 1; break;
-                case ("alarm", >= 0): Module.nq(e, value != 0, slot); break;
-                case ("alarmlevel", >= 0): Module.ns(e, (uint)value, slot); break;
-                case ("alarmaction", >= 0): Module.nw(e, value, slot); break;
+                case ("alarm", >= 0): Module.SetAlarmEnable(e, value != 0, slot); break;
+                case ("alarmlevel", >= 0): Module.SetAlarmLevel(e, (uint)value, slot); break;
+                case ("alarmaction", >= 0): Module.SetAlarmAction(e, value, slot); break;
                 default: return Unknown(args[i]);
             }
             if (!result)
@@ -95,7 +95,7 @@ internal static class Program
         }
         Module.CurPolInUse_sName = Ansi(args[2]);
         Module.CurPolInUse_sDesc = Ansi(args[3]);
-        if (!Module.oj(e, active))
+        if (!Module.Save(e, active))
         {
             Console.Error.WriteLine($"save {index}: false");
             return 1;

@@ -20,156 +20,156 @@ public unsafe class PwrSchemeTests
     static PwrScheme* New() => (PwrScheme*)NativeMemory.AllocZeroed((nuint)sizeof(PwrScheme));
 
     [Fact]
-    public void SchemeWrittenWithNbReadsBackWithMyAndNcRemovesIt()
+    public void WrittenSchemeReadsBackAndDeleteRemovesIt()
     {
         PwrScheme* e = New();
-        e->hibernateTimeoutAc = 7;
-        e->diskTypeBattery = 3;
-        Assert.True(Module.nb(e, 5, (sbyte*)Marshal.StringToHGlobalAnsi("Desk"), null));
+        e->idleActionAc = 7;
+        e->dynamicThrottleBattery = 3;
+        Assert.True(Module.WriteScheme(e, 5, (sbyte*)Marshal.StringToHGlobalAnsi("Desk"), null));
         PwrScheme* read = New();
-        Assert.True(Module.my(read, 5));
-        Assert.Equal(7, read->hibernateTimeoutAc);
-        Assert.Equal(3, read->diskTypeBattery);
-        Module.nc(read, 5);
-        Assert.False(Module.my(New(), 5));
+        Assert.True(Module.ReadScheme(read, 5));
+        Assert.Equal(7, read->idleActionAc);
+        Assert.Equal(3, read->dynamicThrottleBattery);
+        Module.DeleteScheme(read, 5);
+        Assert.False(Module.ReadScheme(New(), 5));
     }
 
     [Fact]
-    public void EachSettingComesBackThroughItsGetterAfterOjAndMy()
+    public void EachSettingComesBackThroughItsGetterAfterSaveAndRead()
     {
         PwrScheme* e = New();
-        Module.my(e, 1);
-        Module.ne(e, 3);
-        Module.ng(e, 40);
-        Module.ni(e, 15);
-        Module.nk(e, 20);
-        Assert.True(Module.nm(e, 10));
-        Assert.True(Module.no(e, 30));
-        Assert.True(Module.oj(e, false));
+        Module.ReadScheme(e, 1);
+        Module.SetSpeedMode(e, 3);
+        Module.SetMinThrottle(e, 40);
+        Module.SetMonitorTimeout(e, 15);
+        Module.SetDiskTimeout(e, 20);
+        Assert.True(Module.SetStandbyTimeout(e, 10));
+        Assert.True(Module.SetHibernateTimeout(e, 30));
+        Assert.True(Module.Save(e, false));
         PwrScheme* read = New();
-        Assert.True(Module.my(read, 1));
-        Assert.Equal([3, 40, 15, 20, 10, 30], new[] { Module.nd(read), Module.nf(read), (int)Module.nh(read), (int)Module.nj(read), (int)Module.nl(read), (int)Module.nn(read) });
+        Assert.True(Module.ReadScheme(read, 1));
+        Assert.Equal([3, 40, 15, 20, 10, 30], new[] { Module.GetSpeedMode(read), Module.GetMinThrottle(read), (int)Module.GetMonitorTimeout(read), (int)Module.GetDiskTimeout(read), (int)Module.GetStandbyTimeout(read), (int)Module.GetHibernateTimeout(read) });
     }
 
     [Fact]
-    public void AlarmsActionsAndFlagsSurviveASaveOfTheGlobalBlockAndMz()
+    public void AlarmsActionsAndFlagsSurviveASaveAndReadOfTheGlobalBlock()
     {
         PwrScheme* e = New();
-        Module.nq(e, true, 2);
-        Module.ns(e, 50, 2);
-        Module.nw(e, 2, 2);
-        Module.oa(e, 1);
-        Module.oc(e, 3);
-        Module.oe(e, 4);
-        Module.og(e, true);
-        Module.oi(e, true);
+        Module.SetAlarmEnable(e, true, 2);
+        Module.SetAlarmLevel(e, 50, 2);
+        Module.SetAlarmAction(e, 2, 2);
+        Module.SetLidCloseAction(e, 1);
+        Module.SetPowerButtonAction(e, 3);
+        Module.SetSleepButtonAction(e, 4);
+        Module.SetPasswordOnResume(e, true);
+        Module.SetBatteryMeter(e, true);
         Module.WriteGlobalPwrPolicy((_GLOBAL_POWER_POLICY*)((nuint)e + 308));
         PwrScheme* read = New();
-        Assert.True(Module.mz(read));
+        Assert.True(Module.ReadGlobalPolicy(read));
         byte* slot = (byte*)read + 384 + 2 * 24;
         Assert.Equal([1, 50, 3], new[] { slot[0], *(int*)(slot + 4), *(int*)(slot + 8) });
-        Assert.Equal([2, 3, 16], new[] { read->thresholdLevel1BatteryAction, read->thresholdLevel2BatteryAction, read->packedValueEB });
-        Assert.True(Module.of(read) && Module.oh(read));
+        Assert.Equal([2, 3, 16], new[] { read->lidCloseBatteryAction, read->powerButtonBatteryAction, read->sleepButtonBatteryEventCode });
+        Assert.True(Module.GetPasswordOnResume(read) && Module.GetBatteryMeter(read));
     }
 
     [Fact]
-    public void OjWithActiveActivatesTheSchemeAndIsRefusedWhenTheUserMayNotWrite()
+    public void SaveWithActiveActivatesTheSchemeAndIsRefusedWhenTheUserMayNotWrite()
     {
         PwrScheme* e = New();
-        Module.my(e, 4);
-        Assert.True(Module.oj(e, true));
+        Module.ReadScheme(e, 4);
+        Assert.True(Module.Save(e, true));
         uint active;
         Assert.Equal(1, Module.GetActivePwrScheme(&active));
         Assert.Equal(4u, active);
         Environment.SetEnvironmentVariable("SECURITY_READ_ONLY", "1");
-        Module.my(e, 6);
-        Assert.False(Module.oj(e, true));
-        Assert.False(Module.my(New(), 6));
+        Module.ReadScheme(e, 6);
+        Assert.False(Module.Save(e, true));
+        Assert.False(Module.ReadScheme(New(), 6));
     }
 
     [Fact]
-    public void NdAndNeMapSpeedModesBothWaysAndLeaveModesOutsideOneToFour()
+    public void SpeedModesMapBothWaysAndModesOutsideOneToFourChangeNothing()
     {
         PwrScheme* e = New();
         for (uint mode = 1; mode <= 4; mode++)
         {
-            Assert.True(Module.ne(e, mode));
-            Assert.Equal((int)mode, Module.nd(e));
-            Assert.Equal(e->diskType, e->diskTypeBattery);
+            Assert.True(Module.SetSpeedMode(e, mode));
+            Assert.Equal((int)mode, Module.GetSpeedMode(e));
+            Assert.Equal(e->dynamicThrottleAc, e->dynamicThrottleBattery);
         }
-        Assert.True(Module.ne(e, 0));
-        Assert.True(Module.ne(e, 5));
-        Assert.Equal(4, Module.nd(e));
-        e->diskType = 7;
-        Assert.Equal(0, Module.nd(e));
+        Assert.True(Module.SetSpeedMode(e, 0));
+        Assert.True(Module.SetSpeedMode(e, 5));
+        Assert.Equal(4, Module.GetSpeedMode(e));
+        e->dynamicThrottleAc = 7;
+        Assert.Equal(0, Module.GetSpeedMode(e));
     }
 
     [Fact]
-    public void NgKeepsTheLowByte()
+    public void MinThrottleKeepsTheLowByte()
     {
         PwrScheme* e = New();
-        Module.ng(e, 300);
-        Assert.Equal(44, Module.nf(e));
-        Assert.Equal(44, e->minThrottleSleeping);
+        Module.SetMinThrottle(e, 300);
+        Assert.Equal(44, Module.GetMinThrottle(e));
+        Assert.Equal(44, e->minThrottleAc);
     }
 
     [Fact]
-    public void HibernateTakesTheWholeTimeWithoutStandbyAndTheHybridPartWithIt()
+    public void HibernateTakesTheWholeTimeWithoutStandbyAndTheRelativePartWithIt()
     {
         PwrScheme* e = New();
-        Assert.True(Module.no(e, 30));
-        Assert.Equal(3, e->hibernateTimeoutAc);
-        Assert.Equal([30u, 0u], new[] { Module.nn(e), Module.nl(e) });
+        Assert.True(Module.SetHibernateTimeout(e, 30));
+        Assert.Equal(3, e->idleActionAc);
+        Assert.Equal([30u, 0u], new[] { Module.GetHibernateTimeout(e), Module.GetStandbyTimeout(e) });
         e = New();
-        Module.nm(e, 10);
-        Module.no(e, 30);
-        Assert.Equal(1200, e->packedValueAcA);
-        Assert.Equal([30u, 10u], new[] { Module.nn(e), Module.nl(e) });
+        Module.SetStandbyTimeout(e, 10);
+        Module.SetHibernateTimeout(e, 30);
+        Assert.Equal(1200, e->dozeS4TimeoutAc);
+        Assert.Equal([30u, 10u], new[] { Module.GetHibernateTimeout(e), Module.GetStandbyTimeout(e) });
         e = New();
-        Module.no(e, 30);
-        Module.no(e, 10);
-        Assert.Equal([0, 0], new[] { e->hybridSleepTimeoutBattery, e->packedValueAcA });
-        Assert.Equal(10u, Module.nn(e));
+        Module.SetHibernateTimeout(e, 30);
+        Module.SetHibernateTimeout(e, 10);
+        Assert.Equal([0, 0], new[] { e->dozeS4TimeoutBattery, e->dozeS4TimeoutAc });
+        Assert.Equal(10u, Module.GetHibernateTimeout(e));
     }
 
     [Fact]
-    public void NmAndNoWithoutSuspendOrHibernate()
+    public void StandbyAndHibernateRefusedWithoutSuspendOrHibernate()
     {
         PwrScheme* e = New();
         Environment.SetEnvironmentVariable("SECURITY_NO_SUSPEND", "1");
-        Assert.False(Module.nm(e, 10));
+        Assert.False(Module.SetStandbyTimeout(e, 10));
         Assert.Equal(0, e->inactivityTimeoutBattery);
         Environment.SetEnvironmentVariable("SECURITY_NO_HIBERNATE", "1");
-        Assert.False(Module.no(e, 30));
+        Assert.False(Module.SetHibernateTimeout(e, 30));
         Assert.Equal(1800, e->inactivityTimeoutBattery);
-        Assert.False(Module.no(e, 40));
-        Assert.Equal(0, e->hybridSleepTimeoutBattery);
+        Assert.False(Module.SetHibernateTimeout(e, 40));
+        Assert.Equal(0, e->dozeS4TimeoutBattery);
     }
 
     [Fact]
-    public void ActionTablesAndOcOeCaseZeroKeepingOtherBits()
+    public void ActionTablesAndButtonCaseZeroKeepingOtherBits()
     {
         PwrScheme* e = New();
         int* action = (int*)((byte*)e + 392 + 24);
         int[] stored = [0, 2, 3, 6];
         for (int i = 0; i < 4; i++)
         {
-            Module.nw(e, i, 1);
+            Module.SetAlarmAction(e, i, 1);
             Assert.Equal(stored[i], *action);
         }
-        Module.nw(e, 4, 1);
-        Module.oa(e, 2);
-        Module.oa(e, 3);
-        Assert.Equal([6, 3, 3], new[] { *action, e->thresholdLevel1AcAction, e->thresholdLevel1BatteryAction });
-        Module.oc(e, 1);
-        Assert.Equal([0, 8, 8], new[] { e->thresholdLevel2AcAction, e->packedValueBB, e->packedValueCB });
-        e->packedValueBB = 0x19;
-        Module.oc(e, 0);
-        Assert.Equal(unchecked((int)0x80000001), e->packedValueBB);
-        Module.oe(e, 2);
-        Assert.Equal([2, 2, 0], new[] { e->thresholdLevel3AcAction, e->thresholdLevel3BatteryAction, e->packedValueDB });
-        e->packedValueEB = 0x1A;
-        Module.oe(e, 0);
-        Assert.Equal(unchecked((int)0x80000002), e->packedValueEB);
+        Module.SetAlarmAction(e, 4, 1);
+        Module.SetLidCloseAction(e, 2);
+        Module.SetLidCloseAction(e, 3);
+        Assert.Equal([6, 3, 3], new[] { *action, e->lidCloseAcAction, e->lidCloseBatteryAction });
+        Module.SetPowerButtonAction(e, 1);
+        Assert.Equal([0, 8, 8], new[] { e->powerButtonAcAction, e->powerButtonAcEventCode, e->powerButtonBatteryEventCode });
+        e->powerButtonAcEventCode = 0x19;
+        Module.SetPowerButtonAction(e, 0);
+        Assert.Equal(unchecked((int)0x80000001), e->powerButtonAcEventCode);
+        Module.SetSleepButtonAction(e, 2);
+        Assert.Equal([2, 2, 0], new[] { e->sleepButtonAcAction, e->sleepButtonBatteryAction, e->sleepButtonAcEventCode });
+        e->sleepButtonBatteryEventCode = 0x1A;
+        Module.SetSleepButtonAction(e, 0);
+        Assert.Equal(unchecked((int)0x80000002), e->sleepButtonBatteryEventCode);
     }
 }
