@@ -32,50 +32,50 @@ internal partial class Module
         return 1;
     }
 
-    public static unsafe byte ReadPwrScheme(uint p0, _POWER_POLICY* p1) => ReadBlock(PowerPath(p0.ToString(), "policy"), p1, sizeof(_POWER_POLICY));
+    public static unsafe byte ReadPwrScheme(uint index, _POWER_POLICY* policy) => ReadBlock(PowerPath(index.ToString(), "policy"), policy, sizeof(_POWER_POLICY));
 
-    public static unsafe byte ReadProcessorPwrScheme(uint p0, _MACHINE_PROCESSOR_POWER_POLICY* p1) => ReadBlock(PowerPath(p0.ToString(), "processor"), p1, sizeof(_MACHINE_PROCESSOR_POWER_POLICY));
+    public static unsafe byte ReadProcessorPwrScheme(uint index, _MACHINE_PROCESSOR_POWER_POLICY* policy) => ReadBlock(PowerPath(index.ToString(), "processor"), policy, sizeof(_MACHINE_PROCESSOR_POWER_POLICY));
 
-    public static unsafe byte ReadGlobalPwrPolicy(_GLOBAL_POWER_POLICY* p0) => ReadBlock(PowerPath("global"), p0, sizeof(_GLOBAL_POWER_POLICY));
+    public static unsafe byte ReadGlobalPwrPolicy(_GLOBAL_POWER_POLICY* policy) => ReadBlock(PowerPath("global"), policy, sizeof(_GLOBAL_POWER_POLICY));
 
-    public static unsafe byte WriteProcessorPwrScheme(uint p0, _MACHINE_PROCESSOR_POWER_POLICY* p1) => WriteBlock(PowerPath(p0.ToString(), "processor"), p1, sizeof(_MACHINE_PROCESSOR_POWER_POLICY));
+    public static unsafe byte WriteProcessorPwrScheme(uint index, _MACHINE_PROCESSOR_POWER_POLICY* policy) => WriteBlock(PowerPath(index.ToString(), "processor"), policy, sizeof(_MACHINE_PROCESSOR_POWER_POLICY));
 
-    public static unsafe byte WriteGlobalPwrPolicy(_GLOBAL_POWER_POLICY* p0) => WriteBlock(PowerPath("global"), p0, sizeof(_GLOBAL_POWER_POLICY));
+    public static unsafe byte WriteGlobalPwrPolicy(_GLOBAL_POWER_POLICY* policy) => WriteBlock(PowerPath("global"), policy, sizeof(_GLOBAL_POWER_POLICY));
 
-    public static unsafe byte WritePwrScheme(uint* p0, sbyte* p1, sbyte* p2, _POWER_POLICY* p3)
+    public static unsafe byte WritePwrScheme(uint* index, sbyte* name, sbyte* description, _POWER_POLICY* policy)
     {
         // A null name or description keeps the stored one.
-        if (WriteBlock(PowerPath(p0->ToString(), "policy"), p3, sizeof(_POWER_POLICY)) == 0)
+        if (WriteBlock(PowerPath(index->ToString(), "policy"), policy, sizeof(_POWER_POLICY)) == 0)
             return 0;
-        if (p1 != null)
-            File.WriteAllText(PowerPath(p0->ToString(), "name"), new string(p1));
-        if (p2 != null)
-            File.WriteAllText(PowerPath(p0->ToString(), "description"), new string(p2));
+        if (name != null)
+            File.WriteAllText(PowerPath(index->ToString(), "name"), new string(name));
+        if (description != null)
+            File.WriteAllText(PowerPath(index->ToString(), "description"), new string(description));
         return 1;
     }
 
-    public static byte DeletePwrScheme(uint p0)
+    public static byte DeletePwrScheme(uint index)
     {
-        if (CanUserWritePwrScheme() == 0 || !Directory.Exists(PowerPath(p0.ToString())))
+        if (CanUserWritePwrScheme() == 0 || !Directory.Exists(PowerPath(index.ToString())))
             return 0;
-        Directory.Delete(PowerPath(p0.ToString()), true);
+        Directory.Delete(PowerPath(index.ToString()), true);
         return 1;
     }
 
-    public static unsafe byte SetActivePwrScheme(uint p0, _GLOBAL_POWER_POLICY* p1, _POWER_POLICY* p2)
+    public static unsafe byte SetActivePwrScheme(uint index, _GLOBAL_POWER_POLICY* globalPolicy, _POWER_POLICY* policy)
     {
         // The policies are not applied: there is no machine here to apply them to.
-        if (!Directory.Exists(PowerPath(p0.ToString())))
+        if (!Directory.Exists(PowerPath(index.ToString())))
             return 0;
-        File.WriteAllText(PowerPath("active"), p0.ToString());
+        File.WriteAllText(PowerPath("active"), index.ToString());
         return 1;
     }
 
-    public static unsafe byte GetActivePwrScheme(uint* p0)
+    public static unsafe byte GetActivePwrScheme(uint* index)
     {
         if (!File.Exists(PowerPath("active")))
             return 0;
-        *p0 = uint.Parse(File.ReadAllText(PowerPath("active")));
+        *index = uint.Parse(File.ReadAllText(PowerPath("active")));
         return 1;
     }
 
