@@ -14,7 +14,7 @@ internal partial class Module
     public static int _isBeeping;
     public static int _isBootStatusSet;
 
-    // The name and description of the scheme in use. Save saves the scheme under them.
+    // The name and description of the scheme in use. Save writes the scheme under them.
     public static unsafe sbyte* CurPolInUse_sName;
     public static unsafe sbyte* CurPolInUse_sDesc;
 
