@@ -5,7 +5,8 @@ using System.Runtime.InteropServices;
 /// <summary>
 /// A power scheme as Module's methods reach it: the index, then the power policy (byte 8), the
 /// processor policy (byte 152) and the global policy (byte 308). The methods always reach the
-/// index through e + 4, so it is read at byte 4 of the scheme.
+/// index through e + 4, so it is read at byte 4 of the scheme. Each field is named after the
+/// Windows SDK field at its offset (../shared/layout.md).
 /// </summary>
 [StructLayout(LayoutKind.Explicit, Size = 500)]
 internal struct PwrScheme
